@@ -1,0 +1,30 @@
+using UnityEngine;
+
+using Landenor.Helpers.DesignPatterns;
+
+public class ButtonBackUIPanels : MonoBehaviour
+{
+	public GameObject button;
+
+	public void OnEnable()
+	{
+		OnBackRefresh();
+	}
+	
+	public void OnDisable()
+	{
+        if (button != null)
+        {
+            button.SetActive(false);
+        }
+	}
+
+	public void OnBackRefresh()
+	{
+		button.SetActive(BackUIPanels.Instance != null && BackUIPanels.Instance.uiPanelsStack.Count > 1);                
+	}
+		
+	public void OnClick()
+	{
+	}
+}

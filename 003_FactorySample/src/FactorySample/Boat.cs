@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace FactorySample
+{
+	public class Boat: Vehicle
+	{
+		public int   enginesCount = 1;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace FactorySample
+{
+	public class Plane: Vehicle
+	{
+		public float maxAltitude = 30000; 
+	}
+}
