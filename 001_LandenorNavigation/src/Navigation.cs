@@ -1,5 +1,6 @@
 using UnityEngine;
 using Landenor.Helpers;
+using DesignPatterns = Landenor.Helpers.DesignPatterns;
 
 namespace Landenor.Navigation
 {

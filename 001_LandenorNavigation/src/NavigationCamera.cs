@@ -28,6 +28,7 @@ namespace Landenor.Navigation
         public delegate void EndTransitionCallback();
         public EndTransitionCallback OnEndTransition;
         static bool firstInit = true;
+        private bool _initOnLateUpdate = false;
 
         protected virtual void OnEnable()
         {
@@ -42,7 +43,7 @@ namespace Landenor.Navigation
                 if (firstInit)
                 {
                     firstInit = false;
-                    Init();
+                    _initOnLateUpdate = true;
                 }
                 else
                 {
@@ -76,6 +77,11 @@ namespace Landenor.Navigation
                 return;
             }
 
+            if (_initOnLateUpdate)
+            {
+                _initOnLateUpdate = false;
+                Init();
+            }
             if (_launchTransition)
             {
                 if (_navigation.CameraTransitionTime == 0)
@@ -158,6 +164,7 @@ namespace Landenor.Navigation
 
         virtual protected void OnDisable()
         {
+            _initOnLateUpdate = false;
             if (_canControl != null)
             {
                 if (PriorityManager.Instance != null)

@@ -267,7 +267,7 @@ namespace Landenor.Navigation
 
             EnablePathfinding();
 
-            if (!_canControl.CanBeUse() || StopOnUserControl && UseMainController())
+            if (_goToTarget && (!_canControl.CanBeUse() || StopOnUserControl && UseMainController()))
             {
                 _goToTarget = false;
                 StopNavMeshAgent();
@@ -430,7 +430,7 @@ namespace Landenor.Navigation
                         _navigation.Move(_moveDirection * _navigation.GlobalWalkSpeed * WalkSpeed);
                     }
 
-                    if ((_targetPoint - _navigation.transform.position).sqrMagnitude <= (StoppingDistance * StoppingDistance))
+                    if (Vector3.Scale(_targetPoint - _navigation.transform.position, new Vector3(1f, 0f, 1f)).sqrMagnitude <= (StoppingDistance * StoppingDistance))
                     {
                         _goToTarget = false;
                         _navPoint.SetActive(false);

@@ -66,7 +66,7 @@ namespace Landenor.Navigation
 					}
 				}
 				
-				_rotationY += Input.GetAxis("Vertical") * _navigation.GlobalRotationSpeed * RotationSpeed * 15.0f;
+				_rotationY += Input.GetAxis("Vertical") * _navigation.GlobalRotationSpeed * KeyboardRotationSpeed * Time.deltaTime;
 			}
 			
 			_navigation.Rotate(_rotationX, _rotationY);

@@ -12,6 +12,7 @@ namespace Landenor.Navigation
 		protected override void OnEnable()
 		{
 			base.OnEnable();
+			_saveGravity = _navigation.ApplyGravity;
 			
 			_pointOnPath = new GameObject("BezierPath_Controller");
 			_pointOnPath.transform.position = _navigation.transform.position - (Vector3.up * (_navigation.CharacController.height / 2 - _navigation.CharacController.center.y));

@@ -25,6 +25,7 @@ namespace Landenor.Navigation
 		{
 			// add abstract Controler
 			base.OnEnable();
+			_saveGravity = _navigation.ApplyGravity;
 			
 			_transitionTarget	= _navigation.TransitionTarget;
 			

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Landenor.Helpers;
+using DesignPatterns = Landenor.Helpers.DesignPatterns;
 
 using TouchScript;
 using TouchScript.Behaviors;
@@ -30,7 +31,9 @@ namespace Landenor.Navigation
 			// A bit like isometric camera or helico RTS in FPS 
 			HELICO_RTS = 3,
 			// This mode use a main camera without any special behaviour, usefull if you need to use directional pad and click to go together for example ...
-			NONE = 4
+			NONE = 4,
+			// No navigation camera: the caller drives the camera itself (IslandViewer)
+			ISLAND = 5
 		}
 		
 		public ControlMode CurrentControlMode = ControlMode.WALK;

@@ -37,7 +37,9 @@ namespace Landenor.Helpers
                 User0 = 1 << 4,
                 User1 = 1 << 5,
                 User2 = 1 << 6,
-                User3 = 1 << 7
+                User3 = 1 << 7,
+                // names the navigation (001) uses: the controllers share Control, cameras and click-to-go have their own layer
+                INPUT_CONTROL = Control, Navigation = Control, Irc = Control, OBJECT = Control, INPUT_CLICKS = Gui, PLAYER = User0, Under = User1
             }
 
             //Behaviour
@@ -45,20 +47,23 @@ namespace Landenor.Helpers
             {
                 Nothing,
                 Wait,
-                Launch
+                Launch,
+                NO_ACCESS = Nothing, Deny = Nothing, UseStackface = Launch, TakeFocus = Launch, Override = Launch, ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER = Launch
             }
 
             public enum HigherLevelAlreadyHere
             {
                 Nothing,
-                Wait
+                Wait,
+                WAITING = Wait, Lapped = Wait, AbleCoResist = Wait, DoNotUse = Nothing, DENY = Nothing
             }
 
             public enum HigherLevelComming
             {
                 Hide,
                 Stay,
-                Kill
+                Kill,
+                STOP = Hide, StopAutomatically = Hide, UseStackface = Hide, LeaveFocus = Hide, Disable = Hide, ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER = Hide, Resist = Stay
             }
 
 
@@ -425,7 +430,7 @@ namespace Landenor.Helpers
 
         public int GetMaxPriority(byte layer)
         {
-            int maxPriority = 0;
+            int maxPriority = -1;
 
             for (byte i = 0; i < 8; ++i)
             {

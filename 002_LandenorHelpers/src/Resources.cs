@@ -71,7 +71,7 @@ namespace Landenor.Helpers
                     break;
 
                 case Location.OutOfUnityPackage:
-                    pathname = string.Format("/mnt/sdcard/{0}", filename);
+                    pathname = Application.isEditor ? Path.Combine(Path.Combine(Application.dataPath, UnityEditorPath2ApplicationPath), filename) : string.Format("/mnt/sdcard/{0}", filename);
                     break;
             }
             return (pathname);

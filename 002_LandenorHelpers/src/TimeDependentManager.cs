@@ -121,7 +121,7 @@ namespace Landenor.Helpers
         {
             if (thread != null)
             {
-                paused.OnAppliedChange += paused_OnAppliedChange;
+                paused.OnAppliedChange -= paused_OnAppliedChange;
                 DestroyInternalThread();
             }
         }

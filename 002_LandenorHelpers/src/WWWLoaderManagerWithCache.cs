@@ -119,7 +119,7 @@ namespace Landenor.Helpers
                 foreach (KeyValuePair<string, CacheEntry> keyValuePair in cache)
                 {
                     // Libérer cache
-                    if (keyValuePair.Value.refCounter <= 0)
+                    if (keyValuePair.Value.refCounter <= 0 && keyValuePair.Value.resource != null)
                     {
                         list.Add(keyValuePair.Value);
                         // We must not update _cacheSize now

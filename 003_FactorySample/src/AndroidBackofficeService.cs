@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Helpers;
-using HelpersDesignPatterns;
+using Landenor.Helpers.DesignPatterns;
 
 
 

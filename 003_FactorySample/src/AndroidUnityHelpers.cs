@@ -1,5 +1,5 @@
 using UnityEngine;
-using HelpersDesignPatterns;
+using Landenor.Helpers.DesignPatterns;
 
 
 

@@ -13,7 +13,7 @@ public abstract class DeviceDependentBackofficeService {
 
     public static DeviceDependentBackofficeService Instance {
         get {
-            return AndroidBackofficeService.Instance;
+            return Application.platform == RuntimePlatform.Android ? (DeviceDependentBackofficeService)AndroidBackofficeService.Instance : NullDeviceBackofficeService.Instance;
         }
     }
 

@@ -22,7 +22,7 @@ public abstract class DeviceDependentUnityHelpers {
     
     public static DeviceDependentUnityHelpers Instance {
         get {
-            return AndroidUnityHelpers.Instance;
+            return Application.platform == RuntimePlatform.Android ? (DeviceDependentUnityHelpers)AndroidUnityHelpers.Instance : NullDeviceUnityHelpers.Instance;
         }
     }
 

@@ -70,7 +70,7 @@ public class GenericConfigManager<TClass> : MonoBehaviour where TClass : class
 
     public TClass datas;
 
-    public HelpersResources.Location resourceLocation = HelpersResources.Location.OutOfUnityPackage;
+    public Landenor.Helpers.Resources.Location resourceLocation = Landenor.Helpers.Resources.Location.OutOfUnityPackage;
 
     public delegate void OnReadComplete(string error);
 }

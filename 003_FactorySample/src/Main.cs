@@ -21,7 +21,7 @@ public class Main : MonoBehaviour
 	{
 		get
 		{
-			return HelpersUnityDesignPatterns.SingletonSceneOnlyGameObjectWithComponent<Main>.Instance;
+			return SingletonSceneOnlyGameObjectWithComponent<Main>.Instance;
 		}
 	}
 	

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.IO;
 
-using HelpersDesignPatterns;
+using Landenor.Helpers.DesignPatterns;
 using HelpersResources;
 
 
@@ -33,14 +33,14 @@ public class NullDeviceBackofficeService:DeviceDependentBackofficeService {
     }
 
     public override string LoadPOA() {
-        string ret = File.ReadAllText(HelpersResources.HelpersResources.GetPathnameResourceLocation("garleno/data/user.xml", HelpersResources.HelpersResources.Location.OutOfUnityPackage));
+        string ret = File.ReadAllText(Landenor.Helpers.Resources.GetPathnameResourceLocation("garleno/data/user.xml", Landenor.Helpers.Resources.Location.OutOfUnityPackage));
         Debug.Log(string.Format("NullDeviceBackofficeService.LoadPOA() returning {0}", ret));
         return ret;
     }
 
     public override void WritePOA(string customerData) {
         Debug.Log(string.Format("NullDeviceBackofficeService.WritePOA({0})", customerData));
-        File.WriteAllText(HelpersResources.HelpersResources.GetPathnameResourceLocation("garleno/data/user.xml", HelpersResources.HelpersResources.Location.OutOfUnityPackage), customerData); 
+        File.WriteAllText(Landenor.Helpers.Resources.GetPathnameResourceLocation("garleno/data/user.xml", Landenor.Helpers.Resources.Location.OutOfUnityPackage), customerData); 
     }
 
     public override void LogInfo(string message) {

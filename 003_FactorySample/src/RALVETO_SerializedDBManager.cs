@@ -35,7 +35,7 @@ public class RALVETO_SerializedDBManager : MonoBehaviour
     }
 
     // Accessors :
-    public static RALVETO_SerializedDBManager Instance { get { return HelpersUnityDesignPatterns.SingletonSceneOnlyGameObjectWithComponent<RALVETO_SerializedDBManager>.Instance; } }
+    public static RALVETO_SerializedDBManager Instance { get { return Landenor.Helpers.DesignPatterns.SingletonSceneOnlyGameObjectWithComponent<RALVETO_SerializedDBManager>.Instance; } }
 
     public List<DBArtwork> artworks
     {

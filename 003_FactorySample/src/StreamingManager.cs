@@ -17,7 +17,7 @@ public class StreamingManager : MonoBehaviour
     {
         get
         {
-            return HelpersUnityDesignPatterns.SingletonSceneOnlyGameObjectWithComponent<StreamingManager>.Instance;
+            return SingletonSceneOnlyGameObjectWithComponent<StreamingManager>.Instance;
         }
     }
     

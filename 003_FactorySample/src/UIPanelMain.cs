@@ -3,6 +3,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using HelpersGameObject;
 using HelpersResources;
+using WWWLoaderManager = Landenor.Helpers.WWWLoaderManager;
+using WWWLoader = Landenor.Helpers.WWWLoader;
 
 [RequireComponent(typeof(Animation))]
 [RequireComponent(typeof(UIDragPanelContentsExt))]
@@ -59,7 +61,7 @@ public class UIPanelMain : MonoBehaviour
         
         // Load map picture
         string urlMapPicture = string.Format("{0}/{1}", (string)ConfigManager.Instance[RALVETOConstants.XMLConfigImagesPathname], (string)ConfigManager.Instance[RALVETOConstants.XMLConfigMainBackgroundImageFilename]);
-        string fileLocation = HelpersResources.HelpersResources.GetWWWFileResourceLocation(urlMapPicture, HelpersResources.HelpersResources.Location.OutOfUnityPackage);
+        string fileLocation = Landenor.Helpers.Resources.GetWWWFileResourceLocation(urlMapPicture, Landenor.Helpers.Resources.Location.OutOfUnityPackage);
         WWWLoaderManager.Instance.Load(fileLocation, OnResourceLoaded);
     }
 

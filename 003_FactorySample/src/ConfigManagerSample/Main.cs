@@ -39,6 +39,7 @@ namespace ConfigManagerSample
 				Trace.Error(string.Format("Main.Awake() Exception caught while loading config file {0} !\n{1}", configManager.xmlFilename, e));
 				// Kills the app because it cannot continue without valid XML configuration file...
 				Application.Quit();
+				return;
 			}
 			
 			ConfigLoaded();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HelpersUnityDesignPatterns;
+using Landenor.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 

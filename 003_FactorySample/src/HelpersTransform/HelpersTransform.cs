@@ -10,7 +10,7 @@ namespace HelpersTransform
 			void Visit(Transform transform);
 		}
 
-		public static void ParseTree(ITransformVisitor visitor, Transform root, Transform[] exclude)
+		public static void ParseTree(ITransformVisitor visitor, Transform root, Transform[] exclude = null)
 		{
 			visitor.Visit(root);
 

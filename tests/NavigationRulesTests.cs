@@ -1,0 +1,96 @@
+using System.Reflection;
+using Landenor.Navigation;
+using UnityEngine;
+using Xunit;
+using static Tests.NavigationTests;
+
+namespace Tests
+{
+	/// <summary>
+	/// The rules the navigation jobs rest on: which priority state blocks which, Disable/Enable, mode switching.
+	/// </summary>
+	public class NavigationRulesTests
+	{
+		[Fact]
+		public void TheFirstCameraEver_GetsControlFocus()
+		{
+			Host.Reset();
+			typeof( NavigationCamera ).GetField( "firstInit", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, true );
+			var nav = Scene( "frames 2" );
+			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
+			Run( "axis \"Mouse ScrollWheel\" -1", "frames 3" );
+			Assert.Equal( NavigationManager.CameraMode.THIRD_PERSON, nav.CurrentCameraMode );
+		}
+
+		[Fact]
+		public void CamerasDrivenByTheKeysBlockWalking_AForcedViewDoesNot()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2", "axis Vertical 1", "frames 10" );
+			Assert.Equal( 0f, Pos.z );
+			Assert.False( nav.KeyControlPriority.CanBeUse() || nav.MainController.CanControl.CanBeUse() );
+			Run( "axis Vertical 0", "set Player/NavigationManager.CurrentCameraMode FIRST_PERSON", "set Player/NavigationManager.ForcedTarget @Player",
+				"frames 2", "axis Vertical 1", "frames 10" );
+			Assert.True( Pos.z > 0.5f );
+			Assert.True( nav.KeyControlPriority.CanBeUse() && nav.MainController.CanControl.CanBeUse() );
+			Near( Pos + new Vector3( 0, 0, -3 ), Cam, 0.15f );
+		}
+
+		[Fact]
+		public void DisableStopsCamerasToo_EnableGivesTheOrbitItsControlBack()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2", "call Player/NavigationManager.Disable", "frames 2",
+				"axis Horizontal 1", "frames 20" );
+			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 179.9f, 180.1f );
+			Run( "axis Horizontal 0", "call Player/NavigationManager.Enable", "frames 2", "axis Horizontal 1", "frames 20" );
+			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
+			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 140f, 170f );
+		}
+
+		[Fact]
+		public void SwitchingTheControlModeAtRuntime_GivesTheNewControllerFocus()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.CurrentControlMode LOOK", "frames 2" );
+			Assert.True( nav.MainController is NavigationController_Look && nav.MainController.CanControl.CanBeUse() );
+			Run( "set Player/NavigationManager.CurrentControlMode WALK", "frames 2" );
+			Assert.True( nav.MainController is NavigationController_Walk && nav.MainController.CanControl.CanBeUse() );
+			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
+		}
+
+		[Fact]
+		public void ClickToGoRunsBesideWalk_AndAKeyStopsItOnce()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.UseClicToGo true", "frames 2", "touch begin 1 512 200", "frames 2", "touch end 1 512 200", "frames 5" );
+			var clickToGo = nav.GetController<NavigationController_ClickToGo>();
+			int ends = 0;
+			clickToGo.OnEndMove += () => ends++;
+			Assert.True( clickToGo.IsGoingToTarget && nav.MainController.CanControl.CanBeUse() );
+			Run( "axis Horizontal 1", "frames 5" );
+			Assert.False( clickToGo.IsGoingToTarget );
+			Assert.Equal( 1, ends );
+		}
+
+		[Fact]
+		public void OrbitWithoutTarget_FallsBackToThePreviousMode()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationCamera_Orbit.Parameters.Target null", "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2" );
+			Assert.Equal( NavigationManager.CameraMode.FIRST_PERSON, nav.CurrentCameraMode );
+			Assert.IsType<NavigationCamera_FirstPerson>( nav.MainCamera );
+		}
+
+		[Fact]
+		public void IslandMode_LeavesTheCameraToItsCaller()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ISLAND", "set Player/NavigationCamera_Orbit.enabled true", "frames 60" );
+			Assert.Null( nav.MainCamera );
+			Assert.False( nav.GetCamera<NavigationCamera_FirstPerson>().enabled );
+			Assert.True( nav.GetCamera<NavigationCamera_Orbit>().enabled );
+			Near( new Vector3( -6, 1, 12 ), Cam );
+		}
+	}
+}
