@@ -97,7 +97,7 @@ public class AnimationEvents : MonoBehaviour
 	
 	protected void GoToTime(float toTime, bool processEvents)
 	{
-		if (!eventsResetted)
+		if (!eventsResetted || events.Count==0)
 		{
 			if (events.Count==0 || _currentTime == toTime) 
 				return;

@@ -97,7 +97,7 @@ public class BackUIPanels : MonoBehaviour
 			return;
 		}
 		
-		if (_uiPanelsStack.Count == 0)
+		if (_uiPanelsStack.Count < 2)
 		{
 			throw new Exception("BackUIPanels.Back() Empty panels stack !");
 		}
@@ -124,7 +124,6 @@ public class BackUIPanels : MonoBehaviour
 		} 	
 		
      	switcher.SwitchBegin(() => {uiPanelToHide.gameObject.active = false;
-									  _uiPanelsStack.RemoveAt(_uiPanelsStack.Count - 1);
 									  uiPanelToShow.gameObject.active = true;
 									  _backInProgress = false;									  
 									  Refresh();                                      

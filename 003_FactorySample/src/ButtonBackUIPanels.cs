@@ -8,11 +8,13 @@ public class ButtonBackUIPanels : MonoBehaviour
 
 	public void OnEnable()
 	{
+		BackUIPanels.Instance.onRefreshEvent += OnBackRefresh;
 		OnBackRefresh();
 	}
 	
 	public void OnDisable()
 	{
+		BackUIPanels.Instance.onRefreshEvent -= OnBackRefresh;
         if (button != null)
         {
             button.SetActive(false);

@@ -197,6 +197,7 @@ public class IslandViewer : MonoBehaviour
         ShowArtworkOutlinerQuad(false);
         _island = null;
 
+        NavigationManager.Instance.GetCamera<NavigationCamera_Orbit>().enabled = false;
         _previousCameraObject.SetActive(true);
         NavigationManager.Instance.CameraObject = _previousCameraObject;
         NavigationManager.Instance.Camera = _previousCameraObject.camera;
@@ -268,7 +269,6 @@ public class IslandViewer : MonoBehaviour
     {
         if (_island == null) { return; }
 
-        if (CurrentState != State.ARTWORK) { return; }
 
         Ilot ilot = _island.handle.GetComponent<Ilot>();
 
@@ -277,6 +277,7 @@ public class IslandViewer : MonoBehaviour
         _nextPOI = ilot.GetNextNearest(clockwise, out d, out a);
 
         if (_nextPOI == null) { return; }
+        _nearestPOI = _nextPOI;
 
         dragging = false;
 

@@ -120,7 +120,7 @@ public class RALVETO_SerializedDBManager : MonoBehaviour
     /// <returns></returns>
     public List<DBArtwork> GetArtworksInSpace(string spaceName)
     {
-        var filteredArtWorks = artworks;
+        var filteredArtWorks = artworks.Where(a => a.space == spaceName).ToList();
 
         return filteredArtWorks;
     }

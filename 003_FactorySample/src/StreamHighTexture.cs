@@ -47,7 +47,7 @@ public class StreamHighTexture : MonoBehaviour
                     string propName = texturePropNames[i];
                     var texture = renderer.materials[j].GetTexture(propName);
 
-                    lowQualTextures.Insert(j, texture);
+                    lowQualTextures.Insert(i, texture);
                 }
             }
         }
@@ -55,7 +55,7 @@ public class StreamHighTexture : MonoBehaviour
         foreach (var fileName in fileNames)
         {
             string urlFile           = platformDirectoryName + mainDirectoryStreamingAssetsDirectory + fileName + suffix + extension;
-            string urlFileSourceFull = System.IO.Path.Combine(Application.streamingAssetsPath, urlFile);
+            string urlFileSourceFull = Landenor.Helpers.Resources.GetWWWFileResourceLocation(urlFile, Landenor.Helpers.Resources.Location.StreamingAssets);
             string urlFileTargetFull = System.IO.Path.Combine(Application.persistentDataPath, urlFile);
             if (_fileLoadingState == null) { _fileLoadingState = new Dictionary<string, LoadingState>(); }
             _fileLoadingState.Add(urlFileTargetFull, LoadingState.NotReadyToBeLoaded);

@@ -86,7 +86,11 @@ public class StreamingManager : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogWarning("Error when download www : " + www.url + ", error : " + www.error);
-            yield return null;
+            callBacksForFile.Remove(urlFrom);
+            copying.Remove(urlFrom);
+            stackCopyingFiles.RemoveAt(0);
+            toCopyFilesList.Remove(urlFrom);
+            yield break;
         }
         
         var bytes = www.bytes;

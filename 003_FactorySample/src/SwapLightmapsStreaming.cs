@@ -224,7 +224,6 @@ public class SwapLightmapsStreaming : MonoBehaviour
 		{	
 			LightmapSettings.lightmaps = _lightmaparray;
 		}
-		LightmapSettings.lightmapsMode = LightmapsMode.Single;
 	}
 	
 	
@@ -272,6 +271,7 @@ public class SwapLightmapsStreaming : MonoBehaviour
 		if (texture != null)
 		{
 			ld.lightmapFar = texture;
+			ld.lightmapNear = _lightmaparray[id].lightmapNear;
 			lock (_lightmaparray)
 			{
 				_lightmaparray[id] = ld;
@@ -347,18 +347,20 @@ public class SwapLightmapsStreaming : MonoBehaviour
 
     private void OnLightmapTextureHighResDownloaded(WWWLoader wwwLoader)
     {        
-        if (!downloadedLightmapsIndex.ContainsKey(wwwLoader.www.url))
+        bool near = downloadedLightmapsNearIndex.ContainsKey(wwwLoader.www.url);
+        if (!near && !downloadedLightmapsIndex.ContainsKey(wwwLoader.www.url))
 		{			
 			return;
 		}
 					
-		int id = downloadedLightmapsIndex[wwwLoader.www.url];
-		LightmapData[] lmArray = LightmapSettings.lightmaps;	
+		int id = near ? downloadedLightmapsNearIndex[wwwLoader.www.url] : downloadedLightmapsIndex[wwwLoader.www.url];
+		LightmapData[] lmArray = _lightmaparray;	
 		LightmapData ld = new LightmapData();                
 		Texture2D texture = wwwLoader.www.texture;				
-		downloadedLigthmaps.Add(wwwLoader.www.url, texture);
+		(near ? downloadedLigthmapsNear : downloadedLigthmaps).Add(wwwLoader.www.url, texture);
 		
-		ld.lightmapFar = texture;
+		ld.lightmapFar = near ? lmArray[id].lightmapFar : texture;
+		ld.lightmapNear = near ? texture : lmArray[id].lightmapNear;
 		lmArray[id] = ld;
         ld = null;				
 		LightmapSettings.lightmaps = lmArray;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Landenor.Helpers;
 using Landenor.Helpers.DesignPatterns;
+using Landenor.Navigation;
 using NGUI;
 using UnityEngine;
 
@@ -26,6 +27,8 @@ namespace Player.Scenes
 			WWWLoaderManager.DestroyInstance();
 			Texture2DCacheManager.DestroyInstance();
 			AssetBundlesManager.DestroyInstance();
+			NavigationManager.DestroyInstance();
+			PriorityManager.DestroyInstance();
 
 			showHide = Clip( "ShowHide", 0.25f, "OnShowHideBegin", 0f, "OnShowHideEnd", 0.25f );
 			showTip = Clip( "ShowTip", 2f, "OnShowTipEnd", 2f );
@@ -191,6 +194,71 @@ namespace Player.Scenes
 			main.uiPanelOutlinerQuad = outliner;
 			main.switcher = switcher;
 
+			// 3D map navigation: the helico/RTS camera drives the map camera; the orbit camera is the island viewer's, whose
+			// camera follows the viewer. The island "Peintures": its mesh, its handle (collider, POIs) and its four artworks,
+			// each with its high textures streamed; the lightmaps swapped for their high resolution files.
+			var navigation = Node( "Navigation", null, false );
+			navigation.AddComponent<CharacterController>();
+			var navigationManager = navigation.AddComponent<NavigationManager>();
+			navigationManager.CameraObject = camera3DMap.gameObject;
+			navigationManager.CurrentControlMode = NavigationManager.ControlMode.NONE;
+			navigationManager.CurrentCameraMode = NavigationManager.CameraMode.HELICO_RTS;
+			navigationManager.ApplyGravity = false;
+			navigation.AddComponent<NavigationCamera_RTS>().Parameters = new NavigationCamera_RTS.Params { StartZoom = 40, KeyboardMoveSpeed = 10 };
+			var orbit = navigation.AddComponent<NavigationCamera_Orbit>();
+			orbit.Parameters = new NavigationCamera_Orbit.Params { KeyboardRotationSpeed = 90 };
+			orbit.enabled = false;
+			navigation.SetActive( true );
+			cameraIsland.transform.parent = islandViewer.cameraOrbitHandle;
+			cameraIsland.gameObject.SetActive( true );
+			Node( "StreamingManager", null ).AddComponent<StreamingManager>();
+			var islandMesh = GameObject.CreatePrimitive( PrimitiveType.Cube );
+			islandMesh.name = "IslandPeinturesMesh";
+			islandMesh.transform.position = new Vector3( 0, -0.5f, 30 );
+			islandMesh.transform.localScale = new Vector3( 12, 1, 12 );
+			var island3D = Node( "IslandPeintures", null ).AddComponent<Island>();
+			island3D.transform.position = new Vector3( 0, 0, 30 );
+			island3D.meshGameObject = islandMesh;
+			island3D.handle = Node( "Handle", island3D.transform ).transform;
+			island3D.handle.localPosition = Vector3.zero;
+			var handleCollider = island3D.handle.gameObject.AddComponent<BoxCollider>();
+			handleCollider.center = new Vector3( 0, 1.5f, 0 );
+			handleCollider.size = new Vector3( 12, 3, 12 );
+			var ilot = island3D.handle.gameObject.AddComponent<Ilot>();
+			var pois = new List<Ilot.POI>();
+			foreach( var inventoryNr in new[] { "INV-0001", "INV-0002", "INV-0003", "INV-0004" } )
+			{
+				var direction = Quaternion.Euler( 0, 90 * pois.Count, 0 ) * Vector3.back;
+				var artwork = Node( "Artwork_" + inventoryNr, island3D.transform ).AddComponent<Artwork>();
+				artwork.inventoryNr = inventoryNr;
+				artwork.transform.localPosition = direction * 5 + new Vector3( 0, 1.5f, 0 );
+				artwork.transform.rotation = Quaternion.LookRotation( -direction );
+				artwork.meshGameObject = GameObject.CreatePrimitive( PrimitiveType.Quad );
+				artwork.meshGameObject.name = "Mesh";
+				artwork.meshGameObject.transform.parent = artwork.transform;
+				artwork.meshGameObject.transform.localPosition = Vector3.zero;
+				artwork.meshGameObject.transform.localRotation = Quaternion.identity;
+				var material = new Material( Shader.Find( "Bumped Diffuse" ) );
+				material.name = inventoryNr;
+				var streamHighTexture = artwork.meshGameObject.AddComponent<StreamHighTexture>();
+				foreach( var texture in inventoryNr == "INV-0003" ? new[] { "_MainTex", "_BumpMap" } : new[] { "_MainTex" } )
+				{
+					var fileName = inventoryNr + ( texture == "_MainTex" ? "" : "_normal" );
+					var low = new Texture2D( 32, 32 );
+					low.name = fileName + "_low";
+					material.SetTexture( texture, low );
+					streamHighTexture.fileNames.Add( fileName );
+					streamHighTexture.textureNames.Add( fileName + "_high" );
+					streamHighTexture.texturePropNames.Add( texture );
+					streamHighTexture.textureMaterials.Add( material );
+				}
+				artwork.meshGameObject.renderer.sharedMaterial = material;
+				pois.Add( new Ilot.POI { artwork = artwork, pos = direction * 9 + new Vector3( 0, 1.5f, 0 ) } );
+			}
+			ilot.pois = pois.ToArray();
+			LightmapSettings.lightmaps = new[] { Lightmap( "LightmapFar-0", "LightmapNear-0" ), Lightmap( "LightmapFar-1", "LightmapNear-1" ) };
+			Node( "Lightmaps", null ).AddComponent<SwapLightmapsStreamingRALVETO>().extension = SwapLightmapsStreaming.textureExtension.PNG;
+
 			// Scene components: the map camera's off-centre projection, listener and fade quad; the island camera's saved pose;
 			// a showcase reflecting the map camera, a frame fitted to its picture, a space, the iOS bridge, the atlases,
 			// the legend, the keypad sounds and the value erased by a double click
@@ -269,6 +337,14 @@ namespace Player.Scenes
 			return sprite;
 		}
 
+		static LightmapData Lightmap( string far, string near )
+		{
+			var data = new LightmapData { lightmapFar = new Texture2D( 256, 256 ), lightmapNear = new Texture2D( 256, 256 ) };
+			data.lightmapFar.name = far;
+			data.lightmapNear.name = near;
+			return data;
+		}
+
 		static GameObject Panel( string name, Transform parent, bool active )
 		{
 			var go = Node( name, parent, active );
@@ -327,11 +403,17 @@ namespace Player.Scenes
 			var grid = Node( "Grid", view.transform ).AddComponent<UIGridExt>();
 			grid.cellWidth = 400;
 			grid.cellHeight = 600;
+			// The items' image urls, which the app's slideshow subclasses (not in the repository) were to fill
+			var urls = new List<string>();
+			var textures = new Dictionary<string, List<UITexture>>();
 			for( int i = 1; i <= 4; i++ )
 			{
 				var item = Node( "Item" + i, grid.transform ).AddComponent<ItemSlideShow>();
 				item.focusGameObject = Widget<UISprite>( "Focus", item.transform, false ).gameObject;
-				Widget<UITexture>( "Image", item.transform ).material = new Material( Shader.Find( "Unlit/Transparent Colored" ) );
+				var image = Widget<UITexture>( "Image", item.transform );
+				image.material = new Material( Shader.Find( "Unlit/Transparent Colored" ) );
+				urls.Add( Landenor.Helpers.Resources.GetWWWFileResourceLocation( "Images/INV-000" + i + ".png", Landenor.Helpers.Resources.Location.StreamingAssets ) );
+				textures[urls[i - 1]] = new List<UITexture> { image };
 			}
 			var snap = go.AddComponent<SnapDraggablePanelWithLRButtons>();
 			snap.uiDraggablePanel = view.GetComponent<UIPanel>();
@@ -340,6 +422,8 @@ namespace Player.Scenes
 			panel.uiGrid = grid;
 			panel.snapDraggablePanel = snap;
 			panel.noImageTexture = noImage;
+			typeof( UIPanelSlideShow ).GetField( "imagesUrlSortedByIndex", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( panel, urls );
+			typeof( UIPanelSlideShow ).GetField( "uiTexturesByImagesUrl", BindingFlags.Instance | BindingFlags.NonPublic ).SetValue( panel, textures );
 			return panel;
 		}
 	}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The island viewer, driven from the player's Museum scene: the island "Peintures" with its four artworks.
+    public class MuseumIslandTests
+    {
+        const string Attach = "frames 30\nset IslandViewer/IslandViewer.island @IslandPeintures\nframes 60";
+        const string Island = "@IslandPeinturesMesh/IslandPeintures/";
+
+        // What the get and call commands printed, in order ("Obj/Comp.member = " taken off)
+        internal static string[] Values(string output)
+        {
+            List<string> values = new List<string>();
+            string[] lines = output.Replace("\r", "").Split('\n');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i].StartsWith("> get ") || lines[i].StartsWith("> call "))
+                {
+                    string prefix = lines[i].StartsWith("> get ") ? lines[i].Substring(6) + " = " : "";
+                    int j = i + 1;
+                    while (prefix == "" ? lines[j].StartsWith("[") : !lines[j].StartsWith(prefix) && !lines[j].StartsWith("> "))
+                    {
+                        j++;
+                    }
+                    if (!lines[j].StartsWith("> "))
+                    {
+                        values.Add(lines[j].Substring(prefix.Length));
+                    }
+                }
+            }
+            return values.ToArray();
+        }
+
+        static string[] Museum(params string[] commands)
+        {
+            Host.Reset();
+            return Values(Play.Run("Museum", string.Join("\n", commands).Split('\n')));
+        }
+
+        [Fact]
+        public void IslandViewerOrbitsTheIslandOnItsCameraFollowsTheNearestArtworkAndRestoresAllWhenDetached()
+        {
+            string[] v = Museum(Attach, "get Navigation/NavigationManager.CurrentCameraMode", "get Navigation/NavigationManager.CameraObject",
+                "get Navigation/NavigationCamera_Orbit.Parameters.Target", "get Navigation/NavigationCamera_Orbit.Parameters.StartZoom",
+                "get IslandPeinturesMesh/GameObject.layer", "get Artwork_INV-0002/Mesh/GameObject.layer", "get Camera3DMap/GameObject.activeSelf",
+                "get Oeuvre/UIPanelOeuvre.currentArtwork", "get Oeuvre/Title/UILabel.text", "get OutlinerQuad/UIPanelOutlinerQuad.boundingGameObject",
+                "axis Horizontal 1", "frames 60", "axis Horizontal 0", "frames 5",
+                "get Oeuvre/UIPanelOeuvre.currentArtwork", "get OutlinerQuad/UIPanelOutlinerQuad.boundingGameObject",
+                "set IslandViewer/IslandViewer.island null", "frames 10",
+                "get Navigation/NavigationManager.CurrentCameraMode", "get Navigation/NavigationManager.CameraObject", "get Camera3DMap/Transform.position",
+                "get IslandPeinturesMesh/GameObject.layer", "get Artwork_INV-0002/Mesh/GameObject.layer", "get IslandPeintures/Transform.parent");
+            Assert.Equal(new[] { "ISLAND", Island + "IslandViewer/OrbitHandle/CameraIsland", Island + "Handle (Transform)" }, v[0..3]);
+            // fitted to the handle's bounds (12 x 3 x 12)
+            Assert.InRange(float.Parse(v[3], CultureInfo.InvariantCulture), 17.2f, 17.3f);
+            Assert.Equal(new[] { "9", "9", "false", "INV-0001", "Amphore à figures noires", Island + "Artwork_INV-0001/Mesh" }, v[4..10]);
+            Assert.Equal(new[] { "INV-0004", Island + "Artwork_INV-0004/Mesh" }, v[10..12]);
+            Assert.Equal(new[] { "HELICO_RTS", "@Camera3DMap", "0,28.284273,-28.284267", "0", "0", "null" }, v[12..]);
+        }
+
+        [Fact]
+        public void IslandPanelShowsItsButtonsAndTheyMoveTheCameraToTheNextOrPreviousPOI()
+        {
+            string[] v = Museum(Attach, "call Island/UIPanelIsland.Show true", "frames 20",
+                "get ButtonPrevious/GameObject.activeSelf", "get ButtonNext/GameObject.activeSelf",
+                "send ButtonNext OnClick", "frames 20", "get Oeuvre/UIPanelOeuvre.currentArtwork", "get IslandViewer/IslandViewer.nearestPOI.artwork",
+                "send ButtonPrevious OnClick", "frames 20", "send ButtonPrevious OnClick", "frames 20", "get Oeuvre/UIPanelOeuvre.currentArtwork");
+            Assert.Equal(new[] { "true", "true", "INV-0004", Island + "Artwork_INV-0004 (Artwork)", "INV-0002" }, v);
+        }
+    }
+}
