@@ -45,7 +45,7 @@ namespace Tests
 		[Fact]
 		public void ConfigManager_WritesXmlThenReadsItBack()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string path = Path.Combine(Helpers002.Folder(), "config.xml");
 			var writer = Manager<HelpersConfigManager>(path);
 			writer.datas = new HelpersConfig { name = "planets", values = new List<int> { 1, 2 } };
@@ -60,7 +60,7 @@ namespace Tests
 		[Fact]
 		public void InputsManager_BindingsFromXmlGiveAxesAndButtons()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string path = Path.Combine(Helpers002.Folder(), "inputs.xml");
 			IOFile.WriteAllText(path, @"<InputsConfig xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance""><inputs>
 <InputBinding xsi:type=""InputBindingUnityInput"" name=""Horizontal"" invert=""true"" unityInputName=""Horizontal""/>
@@ -96,29 +96,29 @@ namespace Tests
 		[Fact]
 		public void WWWLoaderManager_OneDownloadPerUrlAndCancel()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string url = "file://" + Path.Combine(Helpers002.Folder(), "a.txt");
 			IOFile.WriteAllText(url.Substring(7), "content");
 			var texts = new List<string>();
 			WWWLoaderManager.Instance.Load(url, loader => texts.Add(loader.www.text));
 			WWWLoaderManager.Instance.Load(url, loader => texts.Add("second"));
-			Helpers002.Until(() => texts.Count > 0);
+			Play.Until(() => texts.Count > 0);
 			Host.Frames(5);
 			Assert.Equal(new[] { "content" }, texts);
 			Assert.Contains("[Warning] Helpers.WWWLoaderManager.Load() Already downloading resource from " + url + ", in progress ...", Host.log);
 
 			WWWLoaderManager.Instance.Load(url, loader => texts.Add("cancelled"));
 			WWWLoaderManager.Instance.Cancel(url);
-			Helpers002.Until(() => Host.log.Count(l => l.Contains("Successfully downloaded")) == 2);
+			Play.Until(() => Host.log.Count(l => l.Contains("Successfully downloaded")) == 2);
 			WWWLoaderManager.Instance.Load(url, loader => texts.Add(loader.www.error ?? "again"));
-			Helpers002.Until(() => texts.Count > 1);
+			Play.Until(() => texts.Count > 1);
 			Assert.Equal(new[] { "content", "again" }, texts);
 		}
 
 		[Fact]
 		public void Texture2DCache_CountsReferencesAndEvictsReleasedLruUnderQuota()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string folder = Helpers002.Folder();
 			string[] urls = { Png(folder, "1.png", 64, 64), Png(folder, "2.png", 64, 64), Png(folder, "3.png", 64, 64) };
 			Texture2DCacheManager cache = Texture2DCacheManager.Instance;
@@ -130,7 +130,7 @@ namespace Tests
 			{
 				cache.AddRef(url, owner, changed, cache.resourceImplementation);
 				cache.Load(url, changed);
-				Helpers002.Until(() => events.Count(e => e.EndsWith(" loaded")) == Array.IndexOf(urls, url) + 1);
+				Play.Until(() => events.Count(e => e.EndsWith(" loaded")) == Array.IndexOf(urls, url) + 1);
 				Host.Frame();
 			}
 			Assert.Equal(63, cache.cacheSize); // 64x64 ARGB32 with mipmaps: 64*64*4*4/3/1024 = 21 KB each, over quota but all referenced
@@ -142,7 +142,7 @@ namespace Tests
 			string url4 = Png(folder, "4.png", 32, 32);
 			cache.AddRef(url4, owner, changed, cache.resourceImplementation);
 			cache.Load(url4, changed);
-			Helpers002.Until(() => events.Contains("4.png loaded"));
+			Play.Until(() => events.Contains("4.png loaded"));
 			Assert.Equal(new[] { "2.png unloaded", "1.png unloaded", "4.png loaded" }, events);
 			Assert.Equal(21 + 5, cache.cacheSize);
 
@@ -159,7 +159,7 @@ namespace Tests
 		[Fact]
 		public void Texture2DCache_FlushWhileDownloadingKeepsTheDownload()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string url = Png(Helpers002.Folder(), "big.png", 128, 128);
 			Texture2DCacheManager cache = Texture2DCacheManager.Instance;
 			cache.quota = 1000;
@@ -169,7 +169,7 @@ namespace Tests
 			cache.Load(url, (u, r, loaded) => { });
 			cache.Release(url, owner);
 			cache.flushNow = true;
-			Helpers002.Until(() => events.Count > 0);
+			Play.Until(() => events.Count > 0);
 			Assert.Equal(new[] { true }, events);
 			Assert.Equal(85, cache.cacheSize);
 			Assert.DoesNotContain(Host.log, l => l.StartsWith("[Error]"));
@@ -178,7 +178,7 @@ namespace Tests
 		[Fact]
 		public void Resources_PathsAndRemoteDirectoryListing()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			Assert.Equal("file://" + Application.streamingAssetsPath + "/db.xml", Res.GetWWWFileResourceLocation("db.xml", Location.StreamingAssets));
 			Assert.Equal("file://" + Application.dataPath + "/../db.xml", Res.GetWWWFileResourceLocation("db.xml", Location.OutOfUnityPackage));
 			Assert.Equal(Application.dataPath + "/../db.xml", Res.GetPathnameResourceLocation("db.xml", Location.OutOfUnityPackage));
@@ -191,7 +191,7 @@ namespace Tests
 			{
 				string listing = null;
 				Res.GetDistantDirectoryContentList(server.url, "images", loader => listing = loader.www.text);
-				Helpers002.Until(() => listing != null);
+				Play.Until(() => listing != null);
 				Assert.Equal("a.jpg\nb.jpg\nthumbs/", listing);
 			}
 		}
@@ -199,7 +199,7 @@ namespace Tests
 		[Fact]
 		public void UnityTranslationManager_ReadsTheTranslationsIntoItsTranslator()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string path = Path.Combine(Helpers002.Folder(), "fr.xml");
 			IOFile.WriteAllText(path, "<TranslationConfig language=\"fr\"><Translation key=\"welcome\">Bienvenue</Translation><Translation key=\"planet\">Planète</Translation></TranslationConfig>");
 			UnityTranslationManager manager = Manager<UnityTranslationManager>(path);

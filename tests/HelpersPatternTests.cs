@@ -42,7 +42,7 @@ namespace Tests
 		[Fact]
 		public void ObserverSubject_RaisesChangesWithItsSender()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			MonoBehaviour owner = new GameObject("Owner").AddComponent<HelpersSingletonA>();
 			var count = new ObserverSubjectInteger(owner, 1);
 			var mode = new ObserverSubject<Mode>(Mode.Idle);
@@ -64,7 +64,7 @@ namespace Tests
 		[Fact]
 		public void MonoBehaviourObserver_RaisesUnityMessagesAsEvents()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			var go = new GameObject("Observed");
 			go.SetActive(false);
 			MonoBehaviourObserver observer = go.AddComponent<MonoBehaviourObserver>();
@@ -87,7 +87,7 @@ namespace Tests
 		[Fact]
 		public void Singletons_CreateFindAssignAndDestroyTheirInstance()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			HelpersSingletonA inScene = new GameObject("InScene").AddComponent<HelpersSingletonA>();
 			var events = new List<string>();
 			SingletonGameObjectWithComponent<HelpersSingletonA>.OnInstantiate += (s, e) => events.Add("created " + ((Component)s).name);
@@ -117,7 +117,7 @@ namespace Tests
 		[Fact]
 		public void UnityMainThreadDispatcher_RunsWorkFromOtherThreadsInTheFrame()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			UnityMainThreadDispatcherOnUpdate.Instance.ToString();
 			var ranOn = new List<int>();
 			var worker = new Thread(() =>
@@ -135,7 +135,7 @@ namespace Tests
 		[Fact]
 		public void TimeDependentManager_StepsPerFrameInRealTimeAndOnItsThread()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			var go = new GameObject("Simulation");
 			go.SetActive(false);
 			TimeDependentManager manager = go.AddComponent<TimeDependentManager>();
@@ -200,7 +200,7 @@ namespace Tests
 		[Fact]
 		public void TransformExt_PathsHierarchyAndMatrices_File_RegExAndOldFiles()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			GameObject c = TransformExt.GetGameObjectAtPath("a/b/c");
 			Assert.Equal("a/b/c", c.transform.ToStringHierarchy());
 			Assert.Same(c.transform, GameObject.Find("a").transform.FindRecursive("c"));
@@ -225,7 +225,7 @@ namespace Tests
 		[Fact]
 		public void UIManager_AnchorsGroupsHitTestsDrawOrderAndCameras()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			UIManager.StaticReset();
 			Host.SetScreen(800, 600);
 			Assert.Equal(new Rect(350, 275, 100, 50), UIManager.GetScreenPosition(UIManager.ScreenPosition.CENTER, new Vector2(100, 50)));
@@ -258,7 +258,7 @@ namespace Tests
 		[Fact]
 		public void FactoryAndDispatcher_AsTheSamplesCallThem()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			GameObject iconCar = new GameObject("IconCar"), iconBoat = new GameObject("IconBoat");
 			var icons = new Factory<GameObject, Component, Type>(vehicle => vehicle.GetType());
 			icons.SetCreateInstanceHandler(typeof(Camera), vehicle => (GameObject)UnityEngine.Object.Instantiate(iconCar));

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Landenor.Helpers;
-using Landenor.Helpers.DesignPatterns;
 using UnityEngine;
 using Xunit;
 using IOFile = System.IO.File;
@@ -12,43 +9,12 @@ using PS = Landenor.Helpers.PriorityManager.PriorityState;
 
 namespace Tests
 {
-	// A fresh Unity play for the 002 helpers: a new world, and singletons that look for their instance again.
+	// Temporary folders for the 002 helpers' files.
 	static class Helpers002
 	{
-		static readonly Type[] singletons = { typeof(SingletonGameObjectWithComponent<>), typeof(SingletonSceneGameObjectWithComponent<>), typeof(SingletonSceneOnlyGameObjectWithComponent<>) };
-
-		public static void Fresh()
-		{
-			Host.Reset();
-			foreach(Type type in typeof(TracesManager).Assembly.GetTypes().Concat(typeof(Helpers002).Assembly.GetTypes())
-				.Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
-			{
-				foreach(Type singleton in singletons)
-				{
-					singleton.MakeGenericType(type).GetMethod("DestroyInstance").Invoke(null, null);
-				}
-			}
-		}
-
 		public static string Folder()
 		{
 			return Directory.CreateTempSubdirectory("helpers002").FullName;
-		}
-
-		/// <summary>Runs frames until the condition holds (downloads run in the background).</summary>
-		public static void Until(Func<bool> done)
-		{
-			for(int i = 0; i < 500 && !done(); i++)
-			{
-				Host.Frame();
-				Thread.Sleep(10);
-			}
-			Assert.True(done());
-		}
-
-		public static string[] Labels()
-		{
-			return Host.lastGUI.Where(g => g.kind == "Label").Select(g => g.text).ToArray();
 		}
 	}
 
@@ -62,7 +28,7 @@ namespace Tests
 		[Fact]
 		public void Trace_GoesToUnityLogFilesAndLogCallback()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			string file = Path.Combine(Helpers002.Folder(), "Sample.log");
 			var forwarded = new List<string>();
 			Application.LogCallback callback = (text, stack, type) => forwarded.Add(type + " " + text);
@@ -84,7 +50,7 @@ namespace Tests
 		[Fact]
 		public void TracesManager_KeysOpenAndCloseWindowsThatListTheTabTraces()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			TracesManager console = new GameObject("Traces").AddComponent<TracesManager>();
 			var visible = new List<bool>();
 			console.onGUIVisible = v => visible.Add(v);
@@ -99,19 +65,19 @@ namespace Tests
 			Host.SetKey(KeyCode.G, false);
 			Host.Frame();
 			Assert.Equal(new[] { true }, visible);
-			Assert.Equal(new[] { "[Cat] in cat", "a warning", "a log" }, Helpers002.Labels().Where(l => !l.StartsWith("Helpers.")));
+			Assert.Equal(new[] { "[Cat] in cat", "a warning", "a log" }, Play.Labels().Where(l => !l.StartsWith("Helpers.")));
 
 			Host.PressGUI("Wrn");
 			Host.Frames(2);
-			Assert.DoesNotContain("a warning", Helpers002.Labels());
+			Assert.DoesNotContain("a warning", Play.Labels());
 			Host.PressGUI("Cat");
 			Host.Frames(2);
-			Assert.Equal(new[] { "[Cat] in cat" }, Helpers002.Labels());
+			Assert.Equal(new[] { "[Cat] in cat" }, Play.Labels());
 			Host.PressGUI("Default");
 			for(int i = 0; i < 50; i++)
 				Trace.Log("line " + i);
 			Host.Frames(3);
-			Assert.Equal("line 49", Helpers002.Labels().Last());
+			Assert.Equal("line 49", Play.Labels().Last());
 
 			Host.SetKey(KeyCode.T, true);
 			Host.Frame();
@@ -122,7 +88,7 @@ namespace Tests
 		[Fact]
 		public void Trace_CategoryRegExMatchesOnlyItsOwnTraces()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			Trace.AddTraceCategory("Priority");
 			Trace.AddTraceCategory("PriorityStates");
 			Trace.RemoveTraceCategory("Default");
@@ -135,7 +101,7 @@ namespace Tests
 		[Fact]
 		public void PriorityManager_HigherPriorityPausesLowerUntilItLeaves()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			var low = new PS("Low", 5, PS.Layer.Control);
 			var high = new PS("High", 10, PS.Layer.Control);
 			low.TryTakeFocus();
@@ -159,7 +125,7 @@ namespace Tests
 		[Fact]
 		public void PriorityManager_SameLevelRules()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			var holder = new PS("Holder", 5, PS.Layer.Control);
 			PS waiting = State("Waiting", 5, PS.Layer.Control, PS.SameLevelAlreadyHere.Wait);
 			var dropped = new PS("Dropped", 5, PS.Layer.Control);
@@ -184,7 +150,7 @@ namespace Tests
 		[Fact]
 		public void PriorityManager_HigherLevelRules()
 		{
-			Helpers002.Fresh();
+			Play.Fresh();
 			PS hidden = State("Hidden", 5, PS.Layer.Control);
 			PS killed = State("Killed", 5, PS.Layer.Gui, coming: PS.HigherLevelComming.Kill);
 			var top = new PS("Top", 10, PS.Layer.Control | PS.Layer.Gui);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -11,40 +10,10 @@ namespace Tests
         const string Attach = "frames 30\nset IslandViewer/IslandViewer.island @IslandPeintures\nframes 60";
         const string Island = "@IslandPeinturesMesh/IslandPeintures/";
 
-        // What the get and call commands printed, in order ("Obj/Comp.member = " taken off)
-        internal static string[] Values(string output)
-        {
-            List<string> values = new List<string>();
-            string[] lines = output.Replace("\r", "").Split('\n');
-            for (int i = 0; i < lines.Length; i++)
-            {
-                if (lines[i].StartsWith("> get ") || lines[i].StartsWith("> call "))
-                {
-                    string prefix = lines[i].StartsWith("> get ") ? lines[i].Substring(6) + " = " : "";
-                    int j = i + 1;
-                    while (prefix == "" ? lines[j].StartsWith("[") : !lines[j].StartsWith(prefix) && !lines[j].StartsWith("> "))
-                    {
-                        j++;
-                    }
-                    if (!lines[j].StartsWith("> "))
-                    {
-                        values.Add(lines[j].Substring(prefix.Length));
-                    }
-                }
-            }
-            return values.ToArray();
-        }
-
-        static string[] Museum(params string[] commands)
-        {
-            Host.Reset();
-            return Values(Play.Run("Museum", string.Join("\n", commands).Split('\n')));
-        }
-
         [Fact]
         public void IslandViewerOrbitsTheIslandOnItsCameraFollowsTheNearestArtworkAndRestoresAllWhenDetached()
         {
-            string[] v = Museum(Attach, "get Navigation/NavigationManager.CurrentCameraMode", "get Navigation/NavigationManager.CameraObject",
+            string[] v = Play.Ask("Museum", Attach, "get Navigation/NavigationManager.CurrentCameraMode", "get Navigation/NavigationManager.CameraObject",
                 "get Navigation/NavigationCamera_Orbit.Parameters.Target", "get Navigation/NavigationCamera_Orbit.Parameters.StartZoom",
                 "get IslandPeinturesMesh/GameObject.layer", "get Artwork_INV-0002/Mesh/GameObject.layer", "get Camera3DMap/GameObject.activeSelf",
                 "get Oeuvre/UIPanelOeuvre.currentArtwork", "get Oeuvre/Title/UILabel.text", "get OutlinerQuad/UIPanelOutlinerQuad.boundingGameObject",
@@ -64,7 +33,7 @@ namespace Tests
         [Fact]
         public void IslandPanelShowsItsButtonsAndTheyMoveTheCameraToTheNextOrPreviousPOI()
         {
-            string[] v = Museum(Attach, "call Island/UIPanelIsland.Show true", "frames 20",
+            string[] v = Play.Ask("Museum", Attach, "call Island/UIPanelIsland.Show true", "frames 20",
                 "get ButtonPrevious/GameObject.activeSelf", "get ButtonNext/GameObject.activeSelf",
                 "send ButtonNext OnClick", "frames 20", "get Oeuvre/UIPanelOeuvre.currentArtwork", "get IslandViewer/IslandViewer.nearestPOI.artwork",
                 "send ButtonPrevious OnClick", "frames 20", "send ButtonPrevious OnClick", "frames 20", "get Oeuvre/UIPanelOeuvre.currentArtwork");

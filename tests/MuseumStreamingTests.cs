@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
-using Player;
 using UnityEngine;
 using Xunit;
 
@@ -22,7 +20,7 @@ namespace Tests
             {
                 Directory.Delete(TexturesHigh, true);
             }
-            return MuseumIslandTests.Values(Play.Run("Museum", commands));
+            return Play.Ask("Museum", commands);
         }
 
         [Fact]
@@ -58,23 +56,8 @@ namespace Tests
 
         static void Lightmaps(params string[] commands)
         {
-            Host.Reset();
-            SceneList.Load("Museum");
-            Host.Frames(3);
-            foreach (string command in new[] { "set Panels/Map3D/UIPanel3DMap.levelName.val Level1" }.Concat(commands))
-            {
-                Commands.Execute(command);
-            }
-        }
-
-        static void Until(System.Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                Host.Frame();
-                Thread.Sleep(2);
-            }
-            Assert.True(done());
+            Play.Load("Museum", "frames 3", "set Panels/Map3D/UIPanel3DMap.levelName.val Level1");
+            Play.Execute(commands);
         }
 
         static bool High(LightmapData[] lightmaps)
@@ -87,14 +70,14 @@ namespace Tests
         {
             Lightmaps();
             LightmapData[] scene = LightmapSettings.lightmaps;
-            Commands.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
-            Until(() => High(LightmapSettings.lightmaps));
+            Play.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
+            Play.Until(() => High(LightmapSettings.lightmaps));
             Assert.Equal(LightmapsMode.Dual, LightmapSettings.lightmapsMode);
             // The level loaded again: its own lightmaps, the near ones taken from the cache
             LightmapSettings.lightmaps = scene;
             int asked = Host.log.Count(l => l.Contains("ASK DOWNLOAD OF NEAR"));
-            Commands.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
-            Until(() => High(LightmapSettings.lightmaps));
+            Play.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
+            Play.Until(() => High(LightmapSettings.lightmaps));
             Assert.Equal(asked, Host.log.Count(l => l.Contains("ASK DOWNLOAD OF NEAR")));
         }
 
@@ -102,7 +85,7 @@ namespace Tests
         public void LightmapBundlesReplaceFarAndNearMaps()
         {
             Lightmaps("set Lightmaps/SwapLightmapsStreamingRALVETO.extension ASSETBUNDLE", "call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
-            Until(() => High(LightmapSettings.lightmaps));
+            Play.Until(() => High(LightmapSettings.lightmaps));
         }
 
         [Fact]
@@ -110,7 +93,7 @@ namespace Tests
         {
             Lightmaps("set Lightmaps/SwapLightmapsStreamingRALVETO.extension ASSETBUNDLE", "call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess",
                 "set Panels/Map3D/UIPanel3DMap.levelName.val Level2");
-            Until(() => Host.log.Count(l => l.Contains("Lm Level doesnt match currentLevel Level2 != Level1")) >= 2);
+            Play.Until(() => Host.log.Count(l => l.Contains("Lm Level doesnt match currentLevel Level2 != Level1")) >= 2);
             Host.Frames(20);
             Assert.Equal(new[] { "LightmapFar-0", "LightmapNear-0", "LightmapFar-1", "LightmapNear-1" },
                 LightmapSettings.lightmaps.SelectMany(l => new[] { l.lightmapFar.name, l.lightmapNear.name }));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -10,36 +9,10 @@ namespace Tests
         const string Home = "Panels/Home", Routes = "Panels/Routes/View/Grid/", Keypad = "Panels/Keypad/", Right = "send CommonWidgets/ButtonRight OnClick";
         const string ToggleHome = "active Panels/Home false\nactive Panels/Home true";
 
-        // What the get and call commands printed, in order ("Obj/Comp.member = " taken off)
-        static string[] Values(string output)
-        {
-            List<string> values = new List<string>();
-            string path = null;
-            foreach (string line in output.Replace("\r", "").Split('\n'))
-            {
-                if (line.StartsWith("> "))
-                {
-                    path = line.StartsWith("> get ") ? line.Substring(6) + " = " : line.StartsWith("> call ") ? "" : null;
-                }
-                else if (path != null && !line.StartsWith("[Log] ") && !line.StartsWith("[Warning] ") && !line.StartsWith("[Error] "))
-                {
-                    values.Add(line.StartsWith(path) ? line.Substring(path.Length) : line);
-                    path = null;
-                }
-            }
-            return values.ToArray();
-        }
-
-        static string[] Museum(params string[] commands)
-        {
-            Host.Reset();
-            return Values(Play.Run("Museum", string.Join("\n", commands).Split('\n')));
-        }
-
         [Fact]
         public void AppStartSizesAndShowsTheBackButtonAndRecordsThe3DLevelsLoaded()
         {
-            Assert.Equal(new[] { "76.8,76.8", "@UI Root/BackButton/Back64 (UISprite)", "true", "Level_Ground", "Level_First" }, Museum("frames 2",
+            Assert.Equal(new[] { "76.8,76.8", "@UI Root/BackButton/Back64 (UISprite)", "true", "Level_Ground", "Level_First" }, Play.Ask("Museum", "frames 2",
                 "get Main/Main.buttonBack.maxExtents", "get Main/Main.buttonBack.uiWidget", "get BackButton/GameObject.activeSelf",
                 "set Panels/Map3D/UIPanel3DMap.levelName.val Level_Ground", "get Main/Main.last3DLevelNameLoaded",
                 "set Panels/Map3D/UIPanel3DMap.levelName.val Level_First", "get Main/Main.last3DLevelNameLoaded"));
@@ -48,7 +21,7 @@ namespace Tests
         [Fact]
         public void ConfigGivesTheFileValuesByKeyAndDefaultsForAbsentKeys()
         {
-            Assert.Equal(new[] { "LSF", "2", "null", "5", "7" }, Museum("frames 1",
+            Assert.Equal(new[] { "LSF", "2", "null", "5", "7" }, Play.Ask("Museum", "frames 1",
                 "call ConfigManager/ConfigManager.get_Item XMLConfigFSLLanguageCode",
                 "call ConfigManager/ConfigManager.GetParameterOrDefaultValue XMLConfigTipsMaxDisplayCount 5",
                 "call ConfigManager/ConfigManager.get_Item NoSuchKey", "call ConfigManager/ConfigManager.GetParameterOrDefaultValue NoSuchKey 5",
@@ -68,14 +41,14 @@ namespace Tests
                 "get Panels/Home/ButtonFSLRoute/GameObject.activeSelf", "call ConfigManager/ConfigManager.set_Item AppliUserLanguageCode EN",
                 "call ConfigManager/ConfigManager.set_Item XMLConfigWebPathname null", "active Panels/Home false", "active Panels/Home true",
                 "get Panels/Home/ButtonChildrenRoute/GameObject.activeSelf");
-            Assert.Equal(new[] { "2048", "1,1,1,1", "true", "false", "Sculptures", "-512,0,0", "1", "true", "true", "false" }, Values(output));
+            Assert.Equal(new[] { "2048", "1,1,1,1", "true", "false", "Sculptures", "-512,0,0", "1", "true", "true", "false" }, Play.Values(output));
             Assert.Contains("[Error] NullDeviceBackofficeService.LogError(UIButtonChildrenRouteLocalWebPage.OnClick() Children route local web page config parameters not set !", output);
         }
 
         [Fact]
         public void ShowPanelButtonSwitchesPanelsBehindTheFaderFadingToBlackAndBack()
         {
-            Assert.Equal(new[] { "0,0,0,1", "false", "true", "0,0,0,0", "false" }, Museum("frames 2", "send Panels/Home/PagesView/Grid/PageRoutes OnClick",
+            Assert.Equal(new[] { "0,0,0,1", "false", "true", "0,0,0,0", "false" }, Play.Ask("Museum", "frames 2", "send Panels/Home/PagesView/Grid/PageRoutes OnClick",
                 "frames 5", "get Switcher/Fader/UISprite.color", "get Panels/Home/GameObject.activeSelf", "get Panels/Routes/GameObject.activeSelf",
                 "frames 60", "get Switcher/Fader/UISprite.color", "get Switcher/GameObject.activeSelf"));
         }
@@ -83,7 +56,7 @@ namespace Tests
         [Fact]
         public void BackButtonShowsWhenThereIsAPanelToGoBackToAndGoesBack()
         {
-            Assert.Equal(new[] { "false", "true", "false", "false", "true", "[@UI Root/Panels/Home (UIPanel)]", "false" }, Museum("frames 2",
+            Assert.Equal(new[] { "false", "true", "false", "false", "true", "[@UI Root/Panels/Home (UIPanel)]", "false" }, Play.Ask("Museum", "frames 2",
                 "call BackUIPanels/BackUIPanels.ResetStack @Panels/Home", "get BackButton/GameObject.activeSelf",
                 "call BackUIPanels/BackUIPanels.Push @Panels/Credits", "active Panels/Credits true", "get BackButton/GameObject.activeSelf",
                 "get Panels/Home/GameObject.activeSelf", "send BackButton OnClick", "frames 3", "get Panels/Credits/GameObject.activeSelf",
@@ -93,7 +66,7 @@ namespace Tests
         [Fact]
         public void HeaderShowsASpriteOrATextOnItsBackground()
         {
-            Assert.Equal(new[] { "true", "header_routes", "false", "header_background", "true", "Nos parcours", "1024,120,1" }, Museum("frames 2",
+            Assert.Equal(new[] { "true", "header_routes", "false", "header_background", "true", "Nos parcours", "1024,120,1" }, Play.Ask("Museum", "frames 2",
                 "active BackButton false", "call Header/UIPanelHeader.Set header_routes", "active Header true", "get BackButton/GameObject.activeSelf",
                 "get Header/Background/UISprite.spriteName", "get Header/TextPanel/GameObject.activeSelf", "call Header/UIPanelHeader.SetText \"Nos parcours\" 120",
                 "get Header/Background/UISprite.spriteName", "get Header/TextPanel/GameObject.activeSelf", "get Header/TextPanel/Text/UILabel.text",
@@ -103,7 +76,7 @@ namespace Tests
         [Fact]
         public void TipsShowAtTheirHandleAsManyTimesAsTheConfigSaysAndArrowsAnimateInAndOut()
         {
-            Assert.Equal(new[] { "true", "0,-250,0", "false", "true", "false", "true", "true", "false" }, Museum("frames 2",
+            Assert.Equal(new[] { "true", "0,-250,0", "false", "true", "false", "true", "true", "false" }, Play.Ask("Museum", "frames 2",
                 "get CommonWidgets/TipSwipe/GameObject.activeSelf", "get CommonWidgets/TipSwipe/Transform.position", "frames 100",
                 "get CommonWidgets/TipSwipe/GameObject.activeSelf", ToggleHome, "get CommonWidgets/TipSwipe/GameObject.activeSelf", ToggleHome,
                 "get CommonWidgets/TipSwipe/GameObject.activeSelf", "call CommonWidgets/ButtonLeft/UIWidgetAnimated.Show true", "frames 15",
@@ -114,7 +87,7 @@ namespace Tests
         [Fact]
         public void ArtworkDatabaseOfTheAppLanguageGivesTheArtworkPanelItsArtworkAndTheArtworksOfASpace()
         {
-            Assert.Equal(new[] { "null", "INV-0002", "Head of Buddha", "null", "[DBArtwork, DBArtwork]" }, Museum("frames 1",
+            Assert.Equal(new[] { "null", "INV-0002", "Head of Buddha", "null", "[DBArtwork, DBArtwork]" }, Play.Ask("Museum", "frames 1",
                 "call ConfigManager/ConfigManager.set_Item AppliLanguageCode EN", "set Panels/Oeuvre/UIPanelOeuvre.currentArtwork INV-0002",
                 "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork", "frames 3", "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork",
                 "get Panels/Oeuvre/Title/UILabel.text", "set Panels/Oeuvre/UIPanelOeuvre.currentArtwork INV-9999",
@@ -124,7 +97,7 @@ namespace Tests
         [Fact]
         public void SlideShowFocusFollowsTheSnapAndLoadsTheImagesAroundIt()
         {
-            Assert.Equal(new[] { "true", "320", "null", "false", "true", "NoImage (UnityEngine.Texture2D)", "320" }, Museum("frames 2",
+            Assert.Equal(new[] { "true", "320", "null", "false", "true", "NoImage (UnityEngine.Texture2D)", "320" }, Play.Ask("Museum", "frames 2",
                 "send Panels/Home/PagesView/Grid/PageRoutes OnClick", "frames 5", "get " + Routes + "Item1/Focus/GameObject.activeSelf",
                 "get " + Routes + "Item2/Image/UITexture.material.mainTexture.width", "get " + Routes + "Item3/Image/UITexture.material.mainTexture",
                 Right, "frames 2", Right, "frames 5", "get " + Routes + "Item1/Focus/GameObject.activeSelf", "get " + Routes + "Item3/Focus/GameObject.activeSelf",
@@ -134,7 +107,7 @@ namespace Tests
         [Fact]
         public void KeypadTypesDigitsErasesAndStoresTheValueInTheConfig()
         {
-            Assert.Equal(new[] { "124", "1245", "1245" }, Museum("frames 2", "send Panels/Home/ButtonKeypad OnClick", "frames 3",
+            Assert.Equal(new[] { "124", "1245", "1245" }, Play.Ask("Museum", "frames 2", "send Panels/Home/ButtonKeypad OnClick", "frames 3",
                 "send " + Keypad + "Key1 OnClick", "send " + Keypad + "Key2 OnClick", "send " + Keypad + "Key3 OnClick", "send " + Keypad + "KeyC OnClick",
                 "send " + Keypad + "Key4 OnClick", "get " + Keypad + "Value/UILabel.text", "set " + Keypad + "UIPanelKeypad.maxLength 4",
                 "send " + Keypad + "Key5 OnClick", "send " + Keypad + "Key6 OnClick", "get " + Keypad + "Value/UILabel.text",
@@ -145,7 +118,7 @@ namespace Tests
         public void CreditsShowTheTextOfTheCurrentLanguageFromTheTop()
         {
             Assert.Equal(new[] { "Guide du musée. Conception et réalisation : Landenor.", "Museum guide. Design and development: Landenor.", "0,0,0" },
-                Museum("frames 2", "send Panels/Home/ButtonCredits OnClick", "frames 3", "get Panels/Credits/CreditsView/Text/UILabel.text",
+                Play.Ask("Museum", "frames 2", "send Panels/Home/ButtonCredits OnClick", "frames 3", "get Panels/Credits/CreditsView/Text/UILabel.text",
                 "set Panels/Credits/CreditsView/Transform.localPosition 0,200,0", "call ConfigManager/ConfigManager.set_Item AppliLanguageCode EN",
                 "active Panels/Credits false", "active Panels/Credits true", "get Panels/Credits/CreditsView/Text/UILabel.text",
                 "get Panels/Credits/CreditsView/Transform.localPosition"));
@@ -154,7 +127,7 @@ namespace Tests
         [Fact]
         public void SnapPanelSnapsBackOrToTheNextPageAfterADragAndTweensMoveThings()
         {
-            Assert.Equal(new[] { "-0,0,0", "-1024,0,0", "2", "false", "@Mover (TweenPositionExt)", "10,20,0", "false" }, Museum("frames 2", "send Panels/Home OnPress true",
+            Assert.Equal(new[] { "-0,0,0", "-1024,0,0", "2", "false", "@Mover (TweenPositionExt)", "10,20,0", "false" }, Play.Ask("Museum", "frames 2", "send Panels/Home OnPress true",
                 "set Panels/Home/PagesView/Transform.localPosition -30,0,0", "frames 25", "send Panels/Home OnPress false", "frames 15",
                 "get Panels/Home/PagesView/Transform.localPosition", "send Panels/Home OnPress true", "set Panels/Home/PagesView/Transform.localPosition -300,0,0",
                 "frames 2", "send Panels/Home OnPress false", "frames 15", "get Panels/Home/PagesView/Transform.localPosition", Right, "frames 15",

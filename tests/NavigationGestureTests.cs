@@ -1,5 +1,4 @@
 using Landenor.Navigation;
-using Player;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +11,7 @@ namespace Tests
 	{
 		static NavigationManager Scene( NavigationManager.CameraMode mode )
 		{
-			Host.Reset();
-			SceneList.Load( "Navigation" );
-			Host.Frames( 5 );
+			Play.Load( "Navigation", "frames 5" );
 			NavigationManager manager = NavigationManager.Instance;
 			manager.CurrentCameraMode = mode;
 			Host.Frames( 60 );

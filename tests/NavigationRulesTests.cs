@@ -1,4 +1,3 @@
-using System.Reflection;
 using Landenor.Navigation;
 using UnityEngine;
 using Xunit;
@@ -15,10 +14,9 @@ namespace Tests
 		public void TheFirstCameraEver_GetsControlFocus()
 		{
 			Host.Reset();
-			typeof( NavigationCamera ).GetField( "firstInit", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, true );
 			var nav = Scene( "frames 2" );
 			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
-			Run( "axis \"Mouse ScrollWheel\" -1", "frames 3" );
+			Play.Execute( "axis \"Mouse ScrollWheel\" -1", "frames 3" );
 			Assert.Equal( NavigationManager.CameraMode.THIRD_PERSON, nav.CurrentCameraMode );
 		}
 
@@ -29,7 +27,7 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2", "axis Vertical 1", "frames 10" );
 			Assert.Equal( 0f, Pos.z );
 			Assert.False( nav.KeyControlPriority.CanBeUse() || nav.MainController.CanControl.CanBeUse() );
-			Run( "axis Vertical 0", "set Player/NavigationManager.CurrentCameraMode FIRST_PERSON", "set Player/NavigationManager.ForcedTarget @Player",
+			Play.Execute( "axis Vertical 0", "set Player/NavigationManager.CurrentCameraMode FIRST_PERSON", "set Player/NavigationManager.ForcedTarget @Player",
 				"frames 2", "axis Vertical 1", "frames 10" );
 			Assert.True( Pos.z > 0.5f );
 			Assert.True( nav.KeyControlPriority.CanBeUse() && nav.MainController.CanControl.CanBeUse() );
@@ -43,7 +41,7 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2", "call Player/NavigationManager.Disable", "frames 2",
 				"axis Horizontal 1", "frames 20" );
 			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 179.9f, 180.1f );
-			Run( "axis Horizontal 0", "call Player/NavigationManager.Enable", "frames 2", "axis Horizontal 1", "frames 20" );
+			Play.Execute( "axis Horizontal 0", "call Player/NavigationManager.Enable", "frames 2", "axis Horizontal 1", "frames 20" );
 			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
 			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 140f, 170f );
 		}
@@ -54,7 +52,7 @@ namespace Tests
 			Host.Reset();
 			var nav = Scene( "set Player/NavigationManager.CurrentControlMode LOOK", "frames 2" );
 			Assert.True( nav.MainController is NavigationController_Look && nav.MainController.CanControl.CanBeUse() );
-			Run( "set Player/NavigationManager.CurrentControlMode WALK", "frames 2" );
+			Play.Execute( "set Player/NavigationManager.CurrentControlMode WALK", "frames 2" );
 			Assert.True( nav.MainController is NavigationController_Walk && nav.MainController.CanControl.CanBeUse() );
 			Assert.True( nav.MainCamera.CanControl.CanBeUse() );
 		}
@@ -68,7 +66,7 @@ namespace Tests
 			int ends = 0;
 			clickToGo.OnEndMove += () => ends++;
 			Assert.True( clickToGo.IsGoingToTarget && nav.MainController.CanControl.CanBeUse() );
-			Run( "axis Horizontal 1", "frames 5" );
+			Play.Execute( "axis Horizontal 1", "frames 5" );
 			Assert.False( clickToGo.IsGoingToTarget );
 			Assert.Equal( 1, ends );
 		}

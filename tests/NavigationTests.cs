@@ -1,5 +1,4 @@
 using Landenor.Navigation;
-using Player;
 using UnityEngine;
 using Xunit;
 
@@ -12,16 +11,9 @@ namespace Tests
 	{
 		internal static NavigationManager Scene( params string[] commands )
 		{
-			SceneList.Load( "Navigation" );
-			Host.Frames( 3 );
-			Run( commands );
+			Play.Load( "Navigation", "frames 3" );
+			Play.Execute( commands );
 			return NavigationManager.Instance;
-		}
-
-		internal static void Run( params string[] commands )
-		{
-			foreach( var command in commands )
-				Commands.Execute( command );
 		}
 
 		internal static Transform T( string path ) { return Host.Find( path ).transform; }
@@ -64,7 +56,7 @@ namespace Tests
 			var nav = Scene( "call Player/NavigationManager.Disable", "axis Vertical 1", "frames 20" );
 			Assert.False( nav.NavigationPriority.CanBeUse() );
 			Assert.Equal( 0f, Pos.z );
-			Run( "call Player/NavigationManager.Enable", "frames 12" );
+			Play.Execute( "call Player/NavigationManager.Enable", "frames 12" );
 			Assert.True( nav.NavigationPriority.CanBeUse() );
 			Assert.InRange( Pos.z, 0.9f, 1.1f );
 		}
@@ -76,10 +68,10 @@ namespace Tests
 			Scene();
 			Assert.False( Host.Find( "Player/PlayerRoot/Model0" ).activeSelf );
 			Assert.True( Host.Find( "Player/PlayerRoot/HeadPos" ).activeSelf );
-			Run( "call Player/NavigationManager.SetPlayerShowState true", "call Player/NavigationManager.ChangeModelID 1" );
+			Play.Execute( "call Player/NavigationManager.SetPlayerShowState true", "call Player/NavigationManager.ChangeModelID 1" );
 			Assert.False( Host.Find( "Player/PlayerRoot/Model0" ).activeSelf );
 			Assert.True( Host.Find( "Player/PlayerRoot/Model1" ).activeSelf );
-			Run( "call Player/NavigationManager.Rotate 30 20", "frames 100" );
+			Play.Execute( "call Player/NavigationManager.Rotate 30 20", "frames 100" );
 			Assert.InRange( T( "Player/PlayerRoot" ).eulerAngles.y, 29.5f, 30.5f );
 			Assert.InRange( T( "Player/PlayerRoot" ).eulerAngles.x, -0.1f, 0.1f );
 		}
@@ -94,7 +86,7 @@ namespace Tests
 			Assert.InRange( Pos.y, 0.99f, 1.11f );
 			Assert.IsType<NavigationController_Walk>( nav.MainController );
 			Assert.IsType<NavigationCamera_FirstPerson>( nav.MainCamera );
-			Run( "set Player/NavigationManager.CurrentControlMode LOOK", "set Player/NavigationManager.CurrentCameraMode HELICO_RTS",
+			Play.Execute( "set Player/NavigationManager.CurrentControlMode LOOK", "set Player/NavigationManager.CurrentCameraMode HELICO_RTS",
 				"set Player/NavigationManager.UseDirectionalPad true", "set Player/NavigationManager.SmoothLevelMove 50", "frames 3" );
 			Assert.True( nav.GetController<NavigationController_Look>().enabled );
 			Assert.False( nav.GetController<NavigationController_Walk>().enabled );
@@ -112,10 +104,10 @@ namespace Tests
 			Scene( "axis Vertical 1", "frames 20", "axis Vertical 0", "axis Horizontal 1", "frames 50", "axis Horizontal 0", "frames 30" );
 			Near( new Vector3( 0, 1, 1.95f ), Pos, 0.1f );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 85f, 91f );
-			Run( "touch begin 1 512 384", "frames 90", "touch end 1 512 384", "frames 3" );
+			Play.Execute( "touch begin 1 512 384", "frames 90", "touch end 1 512 384", "frames 3" );
 			Assert.InRange( Pos.x, 3f, 4f );
 			var x = Pos.x;
-			Run( "frames 10", "touch begin 2 500 300", "frames 2", "touch move 2 560 300", "frames 1", "touch end 2 560 300", "frames 30" );
+			Play.Execute( "frames 10", "touch begin 2 500 300", "frames 2", "touch move 2 560 300", "frames 1", "touch end 2 560 300", "frames 30" );
 			Assert.Equal( x, Pos.x );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 120f, 140f );
 		}
@@ -126,7 +118,7 @@ namespace Tests
 			Host.Reset();
 			var nav = Scene( "set Player/NavigationManager.CurrentControlMode LOOK", "frames 2", "axis Horizontal 1", "axis Vertical 1", "frames 10" );
 			Assert.InRange( nav.RotationY, 10f, 20f );
-			Run( "frames 40", "axis Horizontal 0", "axis Vertical 0", "frames 40" );
+			Play.Execute( "frames 40", "axis Horizontal 0", "axis Vertical 0", "frames 40" );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 85f, 91f );
 			Assert.Equal( 60f, nav.RotationY );
 			Assert.Equal( Vector3.zero, new Vector3( Pos.x, 0, Pos.z ) );
@@ -138,7 +130,7 @@ namespace Tests
 			Host.Reset();
 			Scene( "set Player/NavigationManager.UseDirectionalPad true", "frames 2" );
 			Assert.Equal( 5, Host.lastGUI.FindAll( d => d.kind == "DrawTexture" ).Count );
-			Run( "touch begin 1 512 216", "frames 50", "touch end 1 512 216", "touch begin 2 600 128", "frames 45", "touch end 2 600 128", "frames 30" );
+			Play.Execute( "touch begin 1 512 216", "frames 50", "touch end 1 512 216", "touch begin 2 600 128", "frames 45", "touch end 2 600 128", "frames 30" );
 			Assert.InRange( Pos.z, 4.5f, 5f );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 44f, 46f );
 		}
@@ -149,12 +141,12 @@ namespace Tests
 			Host.Reset();
 			Scene( "set Player/NavigationManager.UseTouchPad true", "frames 2" );
 			Assert.True( Host.Find( "NavigControl_TouchPad" ).activeSelf );
-			Run( "touch begin 1 40 20", "frames 3", "touch move 1 40 60", "frames 50", "touch end 1 40 60", "frames 2" );
+			Play.Execute( "touch begin 1 40 20", "frames 3", "touch move 1 40 60", "frames 50", "touch end 1 40 60", "frames 2" );
 			Assert.InRange( Pos.z, 4.5f, 5f );
-			Run( "touch begin 2 980 40", "frames 3", "touch move 2 1020 40", "frames 50", "touch end 2 1020 40", "frames 30" );
+			Play.Execute( "touch begin 2 980 40", "frames 3", "touch move 2 1020 40", "frames 50", "touch end 2 1020 40", "frames 30" );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 59f, 61f );
 			Assert.InRange( T( "Player" ).eulerAngles.x, -0.1f, 0.1f );
-			Run( "touch begin 3 980 40", "frames 1", "touch end 3 980 40", "frames 2", "touch begin 4 980 40", "frames 1", "touch end 4 980 40", "frames 5" );
+			Play.Execute( "touch begin 3 980 40", "frames 1", "touch end 3 980 40", "frames 2", "touch begin 4 980 40", "frames 1", "touch end 4 980 40", "frames 5" );
 			Assert.True( Pos.y > 1.2f );
 		}
 
@@ -166,18 +158,18 @@ namespace Tests
 			var clickToGo = nav.GetController<NavigationController_ClickToGo>();
 			int ends = 0;
 			clickToGo.OnEndMove += () => ends++;
-			Run( "touch begin 1 612 200", "frames 2", "touch end 1 612 200", "frames 2" );
+			Play.Execute( "touch begin 1 612 200", "frames 2", "touch end 1 612 200", "frames 2" );
 			Assert.True( clickToGo.IsGoingToTarget );
 			var point = T( "NavPoint" ).position;
 			Assert.True( point.y == 0.01f && point.x > 1f && point.z > 6f && point.z < 9f, point.ToString() );
 			Assert.Equal( 0, ends );
-			Run( "frames 100" );
+			Play.Execute( "frames 100" );
 			Assert.False( clickToGo.IsGoingToTarget || Host.Find( "NavPoint" ).activeSelf );
 			Assert.Equal( 1, ends );
 			Assert.InRange( new Vector3( point.x - Pos.x, 0, point.z - Pos.z ).magnitude, 0f, 1f );
-			Run( "set Player/NavigationController_ClickToGo.UsePathfinding true", "frames 2", "touch begin 1 412 200", "frames 2", "touch end 1 412 200", "frames 2" );
+			Play.Execute( "set Player/NavigationController_ClickToGo.UsePathfinding true", "frames 2", "touch begin 1 412 200", "frames 2", "touch end 1 412 200", "frames 2" );
 			Assert.True( clickToGo.IsGoingToTarget && Host.Find( "NavMeshAgent" ) != null );
-			Run( "frames 150" );
+			Play.Execute( "frames 150" );
 			Assert.Equal( 2, ends );
 			Assert.True( Pos.z > 11f );
 		}
@@ -189,7 +181,7 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationManager.Path @Path", "frames 100" );
 			Assert.False( nav.GetController<NavigationController_Walk>().CanControl.CanBeUse() );
 			Assert.True( Pos.z > 3f && Pos.x == 0f );
-			Run( "frames 300" );
+			Play.Execute( "frames 300" );
 			Near( new Vector3( 4, 1, 2 ), Pos );
 			Assert.Null( nav.Path );
 			Assert.False( nav.BezierPathController.enabled );
@@ -203,15 +195,15 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationController_Transition.TransitionTime 0" );
 			int ends = 0;
 			nav.GetController<NavigationController_Transition>().OnEndTransition += () => ends++;
-			Run( "set Player/NavigationManager.TransitionTarget @TransitionTarget", "frames 4" );
+			Play.Execute( "set Player/NavigationManager.TransitionTarget @TransitionTarget", "frames 4" );
 			Near( new Vector3( 5, 1, -5 ), Pos, 0.1f );
 			Assert.InRange( T( "Player" ).eulerAngles.y, 179.9f, 180.1f );
 			Assert.True( ends == 1 && nav.TransitionTarget == null );
-			Run( "set Player/Transform.position 0,1,0", "set Player/NavigationController_Transition.TransitionTime 1",
+			Play.Execute( "set Player/Transform.position 0,1,0", "set Player/NavigationController_Transition.TransitionTime 1",
 				"set Player/NavigationManager.TransitionTarget @TransitionTarget", "frames 30" );
 			Assert.InRange( Pos.x, 1f, 4f );
 			Assert.False( nav.ApplyGravity );
-			Run( "frames 40" );
+			Play.Execute( "frames 40" );
 			Near( new Vector3( 5, 1, -5 ), Pos );
 			Assert.True( ends == 2 && nav.TransitionTarget == null && nav.ApplyGravity );
 		}
@@ -223,11 +215,11 @@ namespace Tests
 			var nav = Scene( "axis Vertical 1", "frames 33", "axis Vertical 0" );
 			Assert.True( Cam.y != 1.8f && Mathf.Abs( Cam.y - 1.8f ) < 0.3f );
 			Assert.Equal( Pos.z, Cam.z, 3 );
-			Run( "axis \"Mouse ScrollWheel\" -1", "frames 1", "axis \"Mouse ScrollWheel\" 0", "frames 3" );
+			Play.Execute( "axis \"Mouse ScrollWheel\" -1", "frames 1", "axis \"Mouse ScrollWheel\" 0", "frames 3" );
 			Assert.Equal( NavigationManager.CameraMode.THIRD_PERSON, nav.CurrentCameraMode );
 			Assert.IsType<NavigationCamera_ThirdPerson>( nav.MainCamera );
 			Assert.True( Host.Find( "Player/PlayerRoot/Model0" ).activeSelf );
-			Run( "axis Vertical 1", "frames 25", "axis Vertical 0" );
+			Play.Execute( "axis Vertical 1", "frames 25", "axis Vertical 0" );
 			Near( Pos + new Vector3( 0, 0.8f, -nav.CameraDistance ), Cam );
 		}
 
@@ -237,14 +229,14 @@ namespace Tests
 			Host.Reset();
 			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode ORBIT", "frames 2" );
 			Near( new Vector3( -6, 1, 12 ), Cam );
-			Run( "axis Horizontal 1", "frames 50", "axis Horizontal 0", "frames 30" );
+			Play.Execute( "axis Horizontal 1", "frames 50", "axis Horizontal 0", "frames 30" );
 			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 89f, 91f );
 			Near( new Vector3( -10, 1, 8 ), Cam );
-			Run( "axis \"Mouse ScrollWheel\" 1", "frames 20", "axis \"Mouse ScrollWheel\" 0", "frames 40" );
+			Play.Execute( "axis \"Mouse ScrollWheel\" 1", "frames 20", "axis \"Mouse ScrollWheel\" 0", "frames 40" );
 			Assert.Equal( 2f, nav.CameraDistance, 2 );
-			Run( "set Player/NavigationCamera_Orbit.Parameters.AutoRotate true", "set Player/NavigationCamera_Orbit.Parameters.AutoRotateSpeedX 30", "frames 150" );
+			Play.Execute( "set Player/NavigationCamera_Orbit.Parameters.AutoRotate true", "set Player/NavigationCamera_Orbit.Parameters.AutoRotateSpeedX 30", "frames 150" );
 			Assert.InRange( T( "Main Camera" ).eulerAngles.y, 100f, 110f );
-			Run( "set Player/NavigationCamera_Orbit.Parameters.AutoRotate false", "set Player/NavigationCamera_Orbit.Parameters.BoundingGameObject @Statue", "frames 100" );
+			Play.Execute( "set Player/NavigationCamera_Orbit.Parameters.AutoRotate false", "set Player/NavigationCamera_Orbit.Parameters.BoundingGameObject @Statue", "frames 100" );
 			Assert.True( nav.CameraDistance > 2.05f );
 		}
 
@@ -255,7 +247,7 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode HELICO_RTS", "frames 2" );
 			Near( new Vector3( 0, 14.14f, -14.14f ), Cam );
 			Assert.InRange( T( "Main Camera" ).eulerAngles.x, 44.9f, 45.1f );
-			Run( "axis Vertical 1", "frames 200", "axis Vertical 0", "frames 30", "axis Horizontal2 1", "frames 50", "axis Horizontal2 0",
+			Play.Execute( "axis Vertical 1", "frames 200", "axis Vertical 0", "frames 30", "axis Horizontal2 1", "frames 50", "axis Horizontal2 0",
 				"axis \"Mouse ScrollWheel\" 1", "frames 100", "axis \"Mouse ScrollWheel\" 0", "frames 50" );
 			Near( new Vector3( 0, 0, 20 ), T( "RTSCamTarget" ).position );
 			Assert.Equal( Vector3.zero, new Vector3( Pos.x, 0, Pos.z ) );
@@ -274,12 +266,12 @@ namespace Tests
 			var nav = Scene( "set Player/NavigationManager.ForcedTarget @Statue", "frames 2" );
 			Assert.IsType<NavigationCamera_FixedTransform>( nav.MainCamera );
 			Near( new Vector3( -6, 1, 5 ), Cam );
-			Run( "set Statue/Transform.position -6,1,12", "frames 2" );
+			Play.Execute( "set Statue/Transform.position -6,1,12", "frames 2" );
 			Near( new Vector3( -6, 1, 9 ), Cam );
-			Run( "set Player/NavigationManager.ForcedViewPos @TransitionTarget", "frames 2" );
+			Play.Execute( "set Player/NavigationManager.ForcedViewPos @TransitionTarget", "frames 2" );
 			Near( new Vector3( 5, 0, -5 ), Cam );
 			Assert.InRange( Vector3.Angle( T( "Main Camera" ).forward, new Vector3( -11, 1, 17 ) ), 0f, 0.5f );
-			Run( "set Player/NavigationManager.ForcedTarget null", "set Player/NavigationManager.ForcedViewPos null", "frames 2" );
+			Play.Execute( "set Player/NavigationManager.ForcedTarget null", "set Player/NavigationManager.ForcedViewPos null", "frames 2" );
 			Assert.IsType<NavigationCamera_FirstPerson>( nav.MainCamera );
 		}
 
@@ -292,10 +284,10 @@ namespace Tests
 			var firstPerson = nav.GetCamera<NavigationCamera_FirstPerson>();
 			int ends = 0;
 			firstPerson.OnEndTransition += () => ends++;
-			Run( "set Player/NavigationManager.CameraTransitionTime 1", "set Player/NavigationManager.CurrentCameraMode FIRST_PERSON", "frames 25" );
+			Play.Execute( "set Player/NavigationManager.CameraTransitionTime 1", "set Player/NavigationManager.CurrentCameraMode FIRST_PERSON", "frames 25" );
 			Assert.True( firstPerson.IsInTransition );
 			Assert.InRange( Cam.z, 3f, 9f );
-			Run( "frames 30" );
+			Play.Execute( "frames 30" );
 			Assert.False( firstPerson.IsInTransition );
 			Assert.Equal( 1, ends );
 			Near( new Vector3( 0, 1.8f, 0 ), Cam, 0.15f );

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using ConfigManagerSample;
 using HelpersResources;
 using UnityEngine;
@@ -23,16 +22,6 @@ namespace Tests
 			public int GetSizeFromUrl(string url) { return 0; }
 			public int GetSize(object resource) { return ((string)resource).Length; }
 			public void Unload(object resource) { }
-		}
-
-		static void Until(Func<bool> done)
-		{
-			for(int i = 0; i < 500 && !done(); i++)
-			{
-				Host.Frame();
-				Thread.Sleep(5);
-			}
-			Assert.True(done());
 		}
 
 		[Fact]
@@ -76,14 +65,14 @@ namespace Tests
 		public void GenericConfigManagerReadsThroughWWWWithoutTheBOMAndReportsABrokenFile()
 		{
 			Host.Reset();
-			SamplesTests.Fresh();
+			Play.Fresh();
 			GenericConfigManager<Config> manager = new GameObject("Config").AddComponent<GenericConfigManager<Config>>();
 			manager.xmlFilename = "ConfigManagerSample.xml";
 			manager.resourceLocation = Location.StreamingAssets;
 			Assert.Equal(0xEF, IOFile.ReadAllBytes("Assets/StreamingAssets/ConfigManagerSample.xml")[0]);
 			string error = "pending";
 			manager.Read(e => error = e);
-			Until(() => error != "pending");
+			Play.Until(() => error != "pending");
 			Assert.Null(error);
 			Assert.Equal(3, manager.datas.planets.Count);
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -92,7 +81,7 @@ namespace Tests
 			manager.resourceLocation = Location.OutOfUnityPackage;
 			error = "pending";
 			manager.Read(e => error = e);
-			Until(() => error != "pending");
+			Play.Until(() => error != "pending");
 			Assert.StartsWith("Exception caught while reading config file file://", error);
 			Assert.Contains("[Error] " + error, Host.log);
 		}
@@ -101,7 +90,7 @@ namespace Tests
 		public void OldWWWCacheLoadsReferencedResourcesAndEvictsReleasedOnes()
 		{
 			Host.Reset();
-			SamplesTests.Fresh();
+			Play.Fresh();
 			WWWLoaderManagerWithCache cache = new GameObject("Cache").AddComponent<WWWLoaderManagerWithCache>();
 			string a = "file://" + Path.GetFullPath("Assets/StreamingAssets/InputsManagerSample.xml"), b = "file://" + Path.GetFullPath("Assets/StreamingAssets/ConfigManagerSample.xml");
 			cache.quota = (int)Math.Max(new FileInfo(a.Substring(7)).Length, new FileInfo(b.Substring(7)).Length) + 1;
@@ -109,12 +98,12 @@ namespace Tests
 			WWWLoaderManagerWithCache.OnResourceStateChanged changed = (url, resource, loaded) => states += (url == a ? "a" : "b") + (loaded ? "+" : "-");
 			cache.AddRef(a, this, changed, new TextResource());
 			cache.Load(a, changed);
-			Until(() => states == "a+");
+			Play.Until(() => states == "a+");
 			Assert.True(cache.IsReferenced(a, this));
 			cache.Release(a, this);
 			cache.AddRef(b, this, changed, new TextResource());
 			cache.Load(b, changed);
-			Until(() => states == "a+a-b+");
+			Play.Until(() => states == "a+a-b+");
 			Assert.False(cache.IsReferenced(a, this));
 			Assert.True(cache.cacheSize > 0 && cache.cacheSize <= cache.quota);
 		}

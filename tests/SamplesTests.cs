@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Landenor.Helpers.DesignPatterns;
-using Player;
 using UnityEngine;
 using Xunit;
 using IOFile = System.IO.File;
@@ -12,37 +10,7 @@ namespace Tests
 	// The eight samples of 003, each scene built by the player and driven by its commands.
 	public class SamplesTests
 	{
-		static readonly Type[] singletons = { typeof(SingletonGameObjectWithComponent<>), typeof(SingletonSceneGameObjectWithComponent<>), typeof(SingletonSceneOnlyGameObjectWithComponent<>) };
 		const string configXml = "Assets/StreamingAssets/ConfigManagerSample.xml";
-
-		// A new play: a fresh world, and singletons that look for their instance again.
-		public static void Fresh()
-		{
-			Host.Reset();
-			foreach(Type type in new[] { typeof(Landenor.Helpers.TracesManager), typeof(FactorySample.Main), typeof(SamplesTests) }.SelectMany(t => t.Assembly.GetTypes())
-				.Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
-			{
-				foreach(Type singleton in singletons)
-				{
-					singleton.MakeGenericType(type).GetMethod("DestroyInstance").Invoke(null, null);
-				}
-			}
-		}
-
-		public static void Load(string scene, params string[] commands)
-		{
-			Fresh();
-			SceneList.Load(scene);
-			Run(commands);
-		}
-
-		public static void Run(params string[] commands)
-		{
-			foreach(string command in commands)
-			{
-				Commands.Execute(command);
-			}
-		}
 
 		// Each line appears in the log, in this order.
 		static void InOrder(params string[] lines)
@@ -56,11 +24,6 @@ namespace Tests
 			}
 		}
 
-		static string[] Labels()
-		{
-			return Host.lastGUI.Where(g => g.kind == "Label").Select(g => g.text).ToArray();
-		}
-
 		static GameObject[] Clones(string name)
 		{
 			return Host.objects.Where(o => o.name == name + "(Clone)").ToArray();
@@ -70,14 +33,14 @@ namespace Tests
 		public void FactoryAddsAVehicleWithItsIconThatFollowsEnabling()
 		{
 			Host.Reset();
-			Load("Factory", "set Main/Main.add1Vehicle true", "frames 1");
+			Play.Load("Factory", "set Main/Main.add1Vehicle true", "frames 1");
 			GameObject vehicle = Host.objects.Single(o => o.transform.parent == null && o.name.EndsWith("(Clone)"));
 			Transform icon = vehicle.transform.Cast<Transform>().Single();
 			Assert.Equal("Icon" + vehicle.name, icon.name);
 			Assert.True(Vector3.Distance(vehicle.transform.position + new Vector3(0, 0.2f, 0), icon.position) < 1e-5f);
-			Run("active " + vehicle.name + " false", "frames 1");
+			Play.Execute("active " + vehicle.name + " false", "frames 1");
 			Assert.True(icon == null);
-			Run("active " + vehicle.name + " true");
+			Play.Execute("active " + vehicle.name + " true");
 			Assert.NotNull(vehicle.transform.Cast<Transform>().Single(t => t != icon));
 		}
 
@@ -85,7 +48,7 @@ namespace Tests
 		public void SingletonsSayHelloAndMyManager4FailsThenIsAdded()
 		{
 			Host.Reset();
-			Load("Singletons", "set Main/Main.callMyManager1 true", "set Main/Main.callMyManager2 true", "set Main/Main.callMyManager3 true", "frames 1",
+			Play.Load("Singletons", "set Main/Main.callMyManager1 true", "set Main/Main.callMyManager2 true", "set Main/Main.callMyManager3 true", "frames 1",
 				"set Main/Main.callMyManager4 true", "frames 2");
 			InOrder("[Log] MyManager1.SayHello() Hello !", "[Log] MyManager2.SayHello() Hi !", "[Log] MyManager3.SayHello() Bonjour !",
 				"[Error] Helpers.DesignPatterns.SingletonSceneOnlyGameObjectWithComponent<MyManager4>.Instance No singleton instance found",
@@ -98,7 +61,7 @@ namespace Tests
 		public void ObserverSubjectIncrementLogsTheFourObservedChanges()
 		{
 			Host.Reset();
-			Load("ObserverSubject", "set Main/Main.increment true", "frames 1", "set Main/Main.increment true", "frames 1");
+			Play.Load("ObserverSubject", "set Main/Main.increment true", "frames 1", "set Main/Main.increment true", "frames 1");
 			InOrder("[Log] Main.MainObservedIntNoInspectorOnAppliedChange() Main.observedIntNoInspector changed from 0 to 1",
 				"[Log] Main.MainObservedIntegerOnAppliedChange() Main.observedInteger changed from 0 to 1",
 				"[Log] Main.MainObservedCameraOnAppliedChange() Main.observedCamera changed from  to Main Camera (UnityEngine.Camera)",
@@ -115,8 +78,8 @@ namespace Tests
 		public void DispatcherGivesEachCubeToTheSideArrangerOfItsColour()
 		{
 			Host.Reset();
-			Load("Dispatcher");
-			Run(Enumerable.Repeat(new[] { "set Main/Main.add1Cube true", "frames 1" }, 8).SelectMany(c => c).ToArray());
+			Play.Load("Dispatcher");
+			Play.Execute(Enumerable.Repeat(new[] { "set Main/Main.add1Cube true", "frames 1" }, 8).SelectMany(c => c).ToArray());
 			GameObject[] cubes = Clones("ColoredCube");
 			Assert.Equal(8, cubes.Length);
 			foreach(GameObject cube in cubes)
@@ -132,10 +95,10 @@ namespace Tests
 		public void InputsManagerMovesTheCubeWithBoundKeysAndTheUnityAxis()
 		{
 			Host.Reset();
-			Load("InputsManager", "key RightArrow 5", "frames 1");
+			Play.Load("InputsManager", "key RightArrow 5", "frames 1");
 			Assert.Contains("[Log] GenericConfigManager.Read() Reading Assets/StreamingAssets/InputsManagerSample.xml ...", Host.log);
 			Assert.True(Vector3.Distance(new Vector3(0.9f, 0, 0), Host.Find("Cube").transform.position) < 1e-5f);
-			Run("key A 3", "axis Vertical 0.5", "frames 2", "axis Vertical 0", "frames 1");
+			Play.Execute("key A 3", "axis Vertical 0.5", "frames 2", "axis Vertical 0", "frames 1");
 			Assert.True(Vector3.Distance(new Vector3(0.54f, 1, 0), Host.Find("Cube").transform.position) < 1e-5f);
 		}
 
@@ -146,16 +109,16 @@ namespace Tests
 			try
 			{
 				Host.Reset();
-				Load("ConfigManager", "frames 1");
+				Play.Load("ConfigManager", "frames 1");
 				GameObject[] planets = Clones("Planet");
 				Assert.Equal(new[] { new Vector3(-3, 0, 0), new Vector3(0, 1, 0), new Vector3(3, -1, 0) }, planets.Select(p => p.transform.position));
 				Assert.Equal(new Color(0, 0.4f, 1, 1), planets[1].renderer.material.color);
-				Assert.Equal(new[] { "Planet Mercury", "Planet Earth", "Planet Mars" }, Labels());
-				Run("set ConfigManager/ConfigManager.datas.currentLanguage French", "frames 1");
+				Assert.Equal(new[] { "Planet Mercury", "Planet Earth", "Planet Mars" }, Play.Labels());
+				Play.Execute("set ConfigManager/ConfigManager.datas.currentLanguage French", "frames 1");
 				InOrder("[Log] Bienvenue dans le système solaire !", "[Log] GenericConfigManager.Write() Writing " + configXml);
-				Assert.Equal(new[] { "Planète Mercury", "Planète Earth", "Planète Mars" }, Labels());
+				Assert.Equal(new[] { "Planète Mercury", "Planète Earth", "Planète Mars" }, Play.Labels());
 				Assert.Contains("<currentLanguage>French</currentLanguage>", IOFile.ReadAllText(configXml));
-				Run("set ConfigManager/ConfigManager.datas.currentLanguage English");
+				Play.Execute("set ConfigManager/ConfigManager.datas.currentLanguage English");
 				Assert.Equal("[Log] Welcome to the solar system!", Host.log[Host.log.Count - 2]);
 				Assert.Equal(original, IOFile.ReadAllBytes(configXml));
 			}
@@ -169,16 +132,16 @@ namespace Tests
 		public void PriorityStatesTakeLeaveLockAndUnlockFocus()
 		{
 			Host.Reset();
-			Load("PriorityManager", "set Menu/PriorityState.tryTakeFocus true", "frames 2", "set Notification/PriorityState.tryTakeFocus true", "frames 2");
+			Play.Load("PriorityManager", "set Menu/PriorityState.tryTakeFocus true", "frames 2", "set Notification/PriorityState.tryTakeFocus true", "frames 2");
 			Func<string, Landenor.Helpers.PriorityManager.PriorityState> state = n => Host.Find(n).GetComponent<PriorityManagerSample.PriorityState>().priorityState;
 			Assert.False(state("Menu").active);
 			Assert.True(state("Notification").active);
 			InOrder("[Log] [PriorityManager] ACTIVE:Menu", "[Log] [PriorityManager] Add Active List :Notification", "[Log] [PriorityManager] UN-ACTIVE:Menu", "[Log] [PriorityManager] ACTIVE:Notification");
-			Run("set Notification/PriorityState.leaveFocus true", "set Menu/PriorityState.lock true", "frames 2");
+			Play.Execute("set Notification/PriorityState.leaveFocus true", "set Menu/PriorityState.lock true", "frames 2");
 			Assert.True(state("Menu").active);
 			Assert.False(state("Notification").active);
 			Assert.False(state("Menu").CanBeUse());
-			Run("set Menu/PriorityState.unlock true", "frames 1");
+			Play.Execute("set Menu/PriorityState.unlock true", "frames 1");
 			Assert.True(state("Menu").CanBeUse());
 		}
 
@@ -186,7 +149,7 @@ namespace Tests
 		public void MonoBehaviourObserverLogsTheCubeMessages()
 		{
 			Host.Reset();
-			Load("MonoBehaviourObserver", "mouse 512 384 0 up", "frames 1", "mouse 512 384 0 down", "frames 1", "mouse 10 10 0 up", "frames 1",
+			Play.Load("MonoBehaviourObserver", "mouse 512 384 0 up", "frames 1", "mouse 512 384 0 down", "frames 1", "mouse 10 10 0 up", "frames 1",
 				"active Cube false", "active Cube true");
 			InOrder("[Log] Main.Awake() Observing Cube : OnMouseEnter, OnMouseExit, OnMouseDown and OnDisable", "[Log] Main.Awake() Cube.OnMouseEnter() called",
 				"[Log] Main.Awake() Cube.onMouseDown() called", "[Log] Main.Awake() Cube.OnMouseExit() called", "[Log] Main.Awake() Cube.OnDisable() called",
@@ -206,7 +169,7 @@ namespace Tests
 			Host.Reset();
 			string log = Path.Combine(Host.repoRoot, "003_FactorySample", scene + ".log");
 			IOFile.Delete(log);
-			Load(scene, "key LeftControl+LeftAlt+G");
+			Play.Load(scene, "key LeftControl+LeftAlt+G");
 			Assert.Contains("[Log] Main.Awake() ", IOFile.ReadAllText(log));
 			Assert.Equal(console, Host.lastGUI.Any(g => g.kind == "Window" && g.text == "Traces"));
 		}
@@ -220,7 +183,7 @@ namespace Tests
 			{
 				IOFile.WriteAllText(path, "<Config><planets>");
 				Host.Reset();
-				Load("ConfigManager", "frames 1");
+				Play.Load("ConfigManager", "frames 1");
 			}
 			finally
 			{
@@ -237,10 +200,10 @@ namespace Tests
 			string broken = Path.Combine(Application.persistentDataPath, "BrokenInputs.xml");
 			Directory.CreateDirectory(Application.persistentDataPath);
 			IOFile.WriteAllText(broken, "<InputsConfig><inputs>");
-			Load("InputsManager");
+			Play.Load("InputsManager");
 			foreach(string file in new[] { "Assets/StreamingAssets/Missing.xml", broken })
 			{
-				Run("set InputsManager/InputsManager.xmlFilename " + file, "destroy Main", "new Main", "add Main InputsManagerSample.Main");
+				Play.Execute("set InputsManager/InputsManager.xmlFilename " + file, "destroy Main", "new Main", "add Main InputsManagerSample.Main");
 				Assert.StartsWith("[Error] Main.Awake() Exception caught while loading config file " + file + " !", Host.log.Last(l => l.StartsWith("[Error]")));
 			}
 			Assert.Equal(2, Host.log.Count(l => l.StartsWith("[Error]")));

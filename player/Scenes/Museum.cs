@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using Landenor.Helpers;
-using Landenor.Helpers.DesignPatterns;
 using Landenor.Navigation;
 using NGUI;
 using UnityEngine;
@@ -19,17 +17,6 @@ namespace Player.Scenes
 
 		public static void Build()
 		{
-			// The editor reloads the scripts on play: no singleton is left from a scene before.
-			SingletonSceneOnlyGameObjectWithComponent<Main>.DestroyInstance();
-			SingletonSceneOnlyGameObjectWithComponent<RALVETO_SerializedDBManager>.DestroyInstance();
-			SingletonSceneOnlyGameObjectWithComponent<StreamingManager>.DestroyInstance();
-			SingletonSceneGameObjectWithComponent<ConfigManager>.DestroyInstance();
-			WWWLoaderManager.DestroyInstance();
-			Texture2DCacheManager.DestroyInstance();
-			AssetBundlesManager.DestroyInstance();
-			NavigationManager.DestroyInstance();
-			PriorityManager.DestroyInstance();
-
 			showHide = Clip( "ShowHide", 0.25f, "OnShowHideBegin", 0f, "OnShowHideEnd", 0.25f );
 			showTip = Clip( "ShowTip", 2f, "OnShowTipEnd", 2f );
 			noImage = new Texture2D( 2, 2 );

@@ -1,4 +1,3 @@
-using Landenor.Helpers;
 using Landenor.Navigation;
 using UnityEngine;
 
@@ -8,11 +7,6 @@ namespace Player.Scenes
 	{
 		public static void Build()
 		{
-			// The editor reloads the scripts on play: no singleton is left from a scene before.
-			NavigationManager.DestroyInstance();
-			PriorityManager.DestroyInstance();
-			TracesManager.DestroyInstance();
-
 			var floor = GameObject.CreatePrimitive( PrimitiveType.Cube );
 			floor.name = "Floor";
 			floor.transform.position = new Vector3( 0, -0.5f, 0 );
