@@ -32,7 +32,6 @@ namespace UnityEngine
 
         internal static LogCallback _logCallback;
         internal static RuntimePlatform _platform = RuntimePlatform.WindowsEditor;
-        internal static string _loadedLevelName = "";
 
         public static void RegisterLogCallback(LogCallback handler)
         {
@@ -55,7 +54,7 @@ namespace UnityEngine
         public static bool isEditor { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return _platform; } }
-        public static string loadedLevelName { get { return _loadedLevelName; } }
+        public static string loadedLevelName { get { return ""; } }
 
         public static void Quit()
         {

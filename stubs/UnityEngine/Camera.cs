@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Camera, CameraClearFlags, GUILayer and FlareLayer (Unity 4): real projection math, nothing rendered.
-using System.Linq;
-
 namespace UnityEngine
 {
     public enum CameraClearFlags
@@ -27,7 +25,6 @@ namespace UnityEngine
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public float fov
@@ -40,9 +37,6 @@ namespace UnityEngine
         {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
         }
-
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
 
         public float aspect
         {
@@ -69,11 +63,6 @@ namespace UnityEngine
                 _projection = value;
                 _customProjection = true;
             }
-        }
-
-        public void ResetProjectionMatrix()
-        {
-            _customProjection = false;
         }
 
         public Matrix4x4 worldToCameraMatrix
@@ -110,11 +99,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get { return Engine.behaviours.OfType<Camera>().Where(c => !c._destroyed && c._enabledState).OrderBy(c => c.depth).ToArray(); }
-        }
-
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
@@ -136,11 +120,6 @@ namespace UnityEngine
             Vector3 far = inverse.MultiplyPoint(new Vector3(position.x * 2f - 1f, position.y * 2f - 1f, 1f));
             float t = far.z == near.z ? 0f : (-position.z - near.z) / (far.z - near.z);
             return worldToCameraMatrix.inverse.MultiplyPoint3x4(near + (far - near) * t);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(ScreenToViewport(position));
         }
 
         public Ray ViewportPointToRay(Vector3 position)

@@ -57,7 +57,6 @@ namespace UnityEngine
             }
             Application._logCallback = null;
             Application._platform = RuntimePlatform.WindowsEditor;
-            Application._loadedLevelName = "";
             quitRequested = false;
             AudioListener.volume = 1f;
             UnityPlayer.currentActivity.Reset();
@@ -132,11 +131,6 @@ namespace UnityEngine
         public static void SetPlatform(RuntimePlatform platform)
         {
             Application._platform = platform;
-        }
-
-        public static void SetLoadedLevel(string name)
-        {
-            Application._loadedLevelName = name;
         }
 
         public static bool quitRequested { get; internal set; }

@@ -16,13 +16,11 @@ namespace UnityEngine
     {
         internal int _fingerId;
         internal Vector2 _position;
-        internal Vector2 _deltaPosition;
         internal float _deltaTime;
         internal TouchPhase _phase;
 
         public int fingerId { get { return _fingerId; } }
         public Vector2 position { get { return _position; } }
-        public Vector2 deltaPosition { get { return _deltaPosition; } }
         public float deltaTime { get { return _deltaTime; } }
         public int tapCount { get { return 1; } }
         public TouchPhase phase { get { return _phase; } }
@@ -36,7 +34,6 @@ namespace UnityEngine
         static readonly HashSet<string> _buttons = new HashSet<string>(), _buttonsDown = new HashSet<string>(), _buttonsUp = new HashSet<string>();
         static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
         static readonly List<Touch> _touches = new List<Touch>();
-        static readonly Dictionary<int, Vector2> _fingers = new Dictionary<int, Vector2>();
         static Vector3 _mousePosition;
 
         public static bool multiTouchEnabled { get; set; } = true;
@@ -63,8 +60,6 @@ namespace UnityEngine
             }
             return 0f;
         }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         public static bool GetButton(string buttonName) { return Button(buttonName, _buttons); }
         public static bool GetButtonDown(string buttonName) { return Button(buttonName, _buttonsDown); }
@@ -121,17 +116,7 @@ namespace UnityEngine
 
         internal static void AddTouch(TouchPhase phase, int fingerId, Vector2 position)
         {
-            Vector2 last;
             Touch touch = new Touch { _fingerId = fingerId, _position = position, _phase = phase, _deltaTime = Time.deltaTime };
-            touch._deltaPosition = phase != TouchPhase.Began && _fingers.TryGetValue(fingerId, out last) ? position - last : Vector2.zero;
-            if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled)
-            {
-                _fingers.Remove(fingerId);
-            }
-            else
-            {
-                _fingers[fingerId] = position;
-            }
             _touches.RemoveAll(t => t._fingerId == fingerId);
             _touches.Add(touch);
         }
@@ -151,7 +136,6 @@ namespace UnityEngine
             _keys.Clear();
             _buttons.Clear();
             _axes.Clear();
-            _fingers.Clear();
             _known.Clear();
             _known.UnionWith(_projectInputs);
             _mousePosition = Vector3.zero;

@@ -63,12 +63,10 @@ namespace UnityEngine
             return _properties.TryGetValue(propertyName, out value) ? (T)value : missing;
         }
 
-        public bool HasProperty(string propertyName) { return _properties.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex"; }
         public void SetColor(string propertyName, Color color) { _properties[propertyName] = color; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
         public void SetTexture(string propertyName, Texture texture) { _properties[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
-        public void SetFloat(string propertyName, float value) { _properties[propertyName] = value; }
         public void SetVector(string propertyName, Vector4 vector) { _properties[propertyName] = vector; }
         public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
     }

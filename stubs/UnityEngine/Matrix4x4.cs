@@ -79,22 +79,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 4; i++)
-                {
-                    for (int j = 0; j < 4; j++)
-                    {
-                        r[i, j] = this[j, i];
-                    }
-                }
-                return r;
-            }
-        }
-
         public Matrix4x4 inverse { get { return Inverse(this); } }
 
         public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -151,14 +135,6 @@ namespace UnityEngine
             this[3, i] = v.w;
         }
 
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x;
-            this[i, 1] = v.y;
-            this[i, 2] = v.z;
-            this[i, 3] = v.w;
-        }
-
         public Vector3 MultiplyPoint(Vector3 v)
         {
             Vector3 r = MultiplyPoint3x4(v);
@@ -169,11 +145,6 @@ namespace UnityEngine
         public Vector3 MultiplyPoint3x4(Vector3 v)
         {
             return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
         }
 
         public static Matrix4x4 Scale(Vector3 v)
@@ -194,11 +165,6 @@ namespace UnityEngine
             m.SetColumn(2, c2);
             m.SetColumn(3, new Vector4(pos.x, pos.y, pos.z, 1f));
             return m;
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
         }
 
         public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)

@@ -37,15 +37,5 @@ namespace UnityEngine
         {
             Engine.StopCoroutines(this, null, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

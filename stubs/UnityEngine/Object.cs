@@ -22,11 +22,6 @@ namespace UnityEngine
         internal virtual string GetName() { return _name; }
         internal virtual void SetName(string value) { _name = value; }
 
-        public int GetInstanceID()
-        {
-            return _instanceID;
-        }
-
         internal virtual Object CloneObject()
         {
             Object copy = (Object)MemberwiseClone();

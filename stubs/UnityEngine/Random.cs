@@ -5,18 +5,7 @@ namespace UnityEngine
 {
     public sealed class Random
     {
-        static int _seed = Environment.TickCount;
-        static System.Random _random = new System.Random(_seed);
-
-        public static int seed
-        {
-            get { return _seed; }
-            set
-            {
-                _seed = value;
-                _random = new System.Random(value);
-            }
-        }
+        static readonly System.Random _random = new System.Random(Environment.TickCount);
 
         public static float value { get { return (float)(_random.Next(0, 16777217) / 16777216.0); } }
 

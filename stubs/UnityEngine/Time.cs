@@ -7,21 +7,13 @@ namespace UnityEngine
     {
         internal static double _time;
         static int _frameCount = 1;
-        static float _timeScale = 1f;
         static readonly Stopwatch _clock = Stopwatch.StartNew();
 
         public static float time { get { return (float)_time; } }
-        public static float deltaTime { get { return Host.frameTime * _timeScale; } }
-        public static float fixedDeltaTime { get { return Host.frameTime; } }
+        public static float deltaTime { get { return Host.frameTime; } }
         public static int frameCount { get { return _frameCount; } }
         public static float realtimeSinceStartup { get { return (float)_clock.Elapsed.TotalSeconds; } }
         public static double highPerfTime { get { return _clock.Elapsed.TotalSeconds; } }
-
-        public static float timeScale
-        {
-            get { return _timeScale; }
-            set { _timeScale = value; }
-        }
 
         internal static void Advance()
         {
@@ -33,7 +25,6 @@ namespace UnityEngine
         {
             _time = 0;
             _frameCount = 1;
-            _timeScale = 1f;
             _clock.Restart();
         }
     }

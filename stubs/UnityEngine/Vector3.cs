@@ -102,11 +102,6 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        public static float Magnitude(Vector3 a)
-        {
-            return a.magnitude;
-        }
-
         public static float SqrMagnitude(Vector3 a)
         {
             return a.sqrMagnitude;
@@ -169,22 +164,6 @@ namespace UnityEngine
                 return target;
             }
             return current + delta / dist * maxDistanceDelta;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float num = Dot(onNormal, onNormal);
-            return num < float.Epsilon ? zero : onNormal * Dot(vector, onNormal) / num;
-        }
-
-        public static Vector3 Exclude(Vector3 excludeThis, Vector3 fromThat)
-        {
-            return fromThat - Project(fromThat, excludeThis);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
