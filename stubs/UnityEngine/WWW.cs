@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and WWWForm (Unity 4): file:// read from disk, http:// to this machine only, loaded in the background.
+// Stand-in for UnityEngine.WWW and WWWForm (Unity 4): file:// read from disk, read at once; http:// to this machine only, loaded in the background.
 using System;
 using System.IO;
 using System.Net;
@@ -46,7 +46,7 @@ namespace UnityEngine
         WWW(string url, byte[] postData)
         {
             this.url = url;
-            _task = Task.Run(() => Load(postData));
+            _task = Load(postData);
         }
 
         public string url { get; private set; }
