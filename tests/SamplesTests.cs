@@ -143,6 +143,11 @@ namespace Tests
 			Assert.False(state("Menu").CanBeUse());
 			Play.Execute("set Menu/PriorityState.unlock true", "frames 1");
 			Assert.True(state("Menu").CanBeUse());
+			Func<string[]> referenced = () => Play.Labels().SkipWhile(l => !l.StartsWith("--- All")).Skip(1).TakeWhile(l => !l.StartsWith("---")).ToArray();
+			Play.Execute("key LeftControl+LeftAlt+G", "guiclick PriorityManagerStates");
+			Assert.Equal(new[] { " Menu - 5 - Layer : [2]", " Notification - 10 - Layer : [2]", " Controls - 5 - Layer : [1]" }, referenced());
+			Play.Execute("destroy Menu", "frames 1");
+			Assert.Equal(new[] { " Notification - 10 - Layer : [2]", " Controls - 5 - Layer : [1]" }, referenced());
 		}
 
 		[Fact]
