@@ -34,14 +34,17 @@ namespace Tests
             Host.Reset();
             string output = Play.Run("Museum", "frames 60", "get Panels/Home/Background/UITexture.material.mainTexture.width",
                 "get Panels/Home/Background/UITexture.color", "get Panels/Home/ButtonChildrenRoute/GameObject.activeSelf",
-                "get Panels/Home/ButtonFSLRoute/GameObject.activeSelf", "set Panels/Home/ScrollBar/UIScrollBar.scrollValue 1", "frames 1",
-                "get Panels/Home/SpaceTeaser/Label/UILabel.text", "get Panels/Home/Background/Transform.localPosition", Right, "frames 15",
+                "get Panels/Home/ButtonFSLRoute/GameObject.activeSelf", Right, "frames 15", "get Panels/Home/ScrollBar/UIScrollBar.scrollValue",
+                "get Panels/Home/SpaceTeaser/Label/UILabel.text", Right, "frames 15", "get Panels/Home/ScrollBar/UIScrollBar.scrollValue",
+                "get Panels/Home/SpaceTeaser/Label/UILabel.text", "get Panels/Home/Background/Transform.localPosition",
                 "get Panels/Home/SnapDraggablePanel.CurrentSnapIndex", "get CommonWidgets/ButtonLeft/GameObject.activeSelf",
+                "set Panels/Home/ScrollBar/UIScrollBar.scrollValue 0", "frames 2", "get Panels/Home/PagesView/Transform.localPosition",
+                "get Panels/Home/SpaceTeaser/Label/UILabel.text",
                 "call ConfigManager/ConfigManager.set_Item AppliUserLanguageCode LSF", "active Panels/Home false", "active Panels/Home true",
                 "get Panels/Home/ButtonFSLRoute/GameObject.activeSelf", "call ConfigManager/ConfigManager.set_Item AppliUserLanguageCode EN",
                 "call ConfigManager/ConfigManager.set_Item XMLConfigWebPathname null", "active Panels/Home false", "active Panels/Home true",
                 "get Panels/Home/ButtonChildrenRoute/GameObject.activeSelf");
-            Assert.Equal(new[] { "2048", "1,1,1,1", "true", "false", "Sculptures", "-512,0,0", "1", "true", "true", "false" }, Play.Values(output));
+            Assert.Equal(new[] { "2048", "1,1,1,1", "true", "false", "0.5", "Peintures", "1", "Sculptures", "-512,0,0", "2", "true", "0,0,0", "Antiquités", "true", "false" }, Play.Values(output));
             Assert.Contains("[Error] NullDeviceBackofficeService.LogError(UIButtonChildrenRouteLocalWebPage.OnClick() Children route local web page config parameters not set !", output);
         }
 

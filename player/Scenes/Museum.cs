@@ -132,6 +132,8 @@ namespace Player.Scenes
 			ShowPanelButton( "PageRoutes", pages.transform, home, routes.gameObject, switcher );
 			ShowPanelButton( "PageArtworksRoutes", pages.transform, home, artworksRoutes.gameObject, switcher );
 			ShowPanelButton( "PageFavorites", pages.transform, home, favorites.gameObject, switcher );
+			foreach( Transform page in pages.transform )
+				Widget<UISprite>( "Background", page ).transform.localScale = new Vector3( 1024, 600, 1 );
 			ShowPanelButton( "ButtonKeypad", home.transform, home, keypad.gameObject, switcher );
 			ShowPanelButton( "ButtonCredits", home.transform, home, credits.gameObject, switcher );
 			var childrenRoute = Widget<UIImageButton>( "ButtonChildrenRoute", home.transform );
@@ -149,6 +151,7 @@ namespace Player.Scenes
 			homePanel.uiImageButtonParcoursFSL = fslRoute;
 			homePanel.uiButtonSpaceTeaser = teaser;
 			homePanel.uiDraggablePanelPanels = pagesView.AddComponent<UIDraggablePanelExt>();
+			homePanel.uiDraggablePanelPanels.horizontalScrollBar = scrollBar;
 			homePanel.uiGridPanels = pages;
 			homePanel.uiScrollBar = scrollBar;
 			var snap = home.GetComponent<SnapDraggablePanel>();

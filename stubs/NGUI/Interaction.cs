@@ -21,7 +21,10 @@ namespace NGUI
     [RequireComponent(typeof(UIPanel))]
     public class UIDraggablePanel : MonoBehaviour
     {
+        public UIScrollBar horizontalScrollBar;
+
         bool mStarted;
+        float mScroll = -1f;
         Vector3 mStartPosition;
         Vector4 mStartClipRange;
 
@@ -38,6 +41,36 @@ namespace NGUI
                 mStartPosition = transform.localPosition;
                 mStartClipRange = GetComponent<UIPanel>().clipRange;
             }
+        }
+
+        // Keeps the bar and the panel in step: the bar shows where the view is over the content's widgets, setting the bar moves the panel.
+        void LateUpdate()
+        {
+            if (horizontalScrollBar == null)
+            {
+                return;
+            }
+            float min = float.MaxValue, max = float.MinValue;
+            foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
+            {
+                float x = transform.InverseTransformPoint(w.cachedTransform.position).x, half = w.cachedTransform.localScale.x * 0.5f;
+                min = Mathf.Min(min, x - half);
+                max = Mathf.Max(max, x + half);
+            }
+            Record();
+            float view = mStartClipRange.z, room = max - min - view, origin = mStartClipRange.x + mStartPosition.x - view * 0.5f;
+            if (room <= 0f)
+            {
+                return;
+            }
+            float left = origin - transform.localPosition.x;
+            if (mScroll >= 0f && horizontalScrollBar.scrollValue != mScroll)
+            {
+                left = min + horizontalScrollBar.scrollValue * room;
+                transform.localPosition = new Vector3(origin - left, transform.localPosition.y, transform.localPosition.z);
+            }
+            horizontalScrollBar.scrollValue = (left - min) / room;
+            mScroll = horizontalScrollBar.scrollValue;
         }
 
         public void ResetPosition()
