@@ -283,6 +283,7 @@ public class IslandViewer : MonoBehaviour
 
         rotatingTo = true;
         NavigationManager.Instance.GetCamera<NavigationCamera_Orbit>().Parameters.Target = _nearestPOI.artwork.transform;
+        NavigationManager.Instance.GetCamera<NavigationCamera_Orbit>().Parameters.BoundingGameObject = null;
         NavigationManager.Instance.GetCamera<NavigationCamera_Orbit>().enabled = false;
 
         Vector3 newCamPosition = _nearestPOI.pos + ilot.transform.position;

@@ -214,6 +214,10 @@ namespace Player.Scenes
 			var handleCollider = island3D.handle.gameObject.AddComponent<BoxCollider>();
 			handleCollider.center = new Vector3( 0, 1.5f, 0 );
 			handleCollider.size = new Vector3( 12, 3, 12 );
+			var handleMesh = GameObject.CreatePrimitive( PrimitiveType.Cube ).transform;
+			handleMesh.parent = island3D.handle;
+			handleMesh.localPosition = handleCollider.center;
+			handleMesh.localScale = handleCollider.size;
 			var ilot = island3D.handle.gameObject.AddComponent<Ilot>();
 			var pois = new List<Ilot.POI>();
 			foreach( var inventoryNr in new[] { "INV-0001", "INV-0002", "INV-0003", "INV-0004" } )
