@@ -57,7 +57,6 @@ namespace NGUI
                 min = Mathf.Min(min, x - half);
                 max = Mathf.Max(max, x + half);
             }
-            Record();
             float view = mStartClipRange.z, room = max - min - view, origin = mStartClipRange.x + mStartPosition.x - view * 0.5f;
             if (room <= 0f)
             {
