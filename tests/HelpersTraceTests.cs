@@ -83,6 +83,29 @@ namespace Tests
 			Host.Frame();
 			Assert.Equal(new[] { true, false }, visible);
 			Assert.DoesNotContain(Host.lastGUI, g => g.kind == "Window");
+
+			Host.SetKey(KeyCode.T, false);
+			Host.SetKey(KeyCode.G, true);
+			Host.Frames(3);
+			Assert.Single(Host.lastGUI, g => g.kind == "Window");
+		}
+
+		[Fact]
+		public void TracesManager_KeepsTheNewestTracesWithinMaxSizeAsShown()
+		{
+			Play.Fresh();
+			TracesManager console = new GameObject("Traces").AddComponent<TracesManager>();
+			console.crlfReplacementString = "";
+			console.maxSize = 12;
+			Host.SetKey(KeyCode.LeftControl, true);
+			Host.SetKey(KeyCode.LeftAlt, true);
+			Host.SetKey(KeyCode.G, true);
+			Host.Frame();
+			Host.SetKey(KeyCode.G, false);
+			for(int i = 0; i < 30; i++)
+				Trace.Log("line\n" + i);
+			Host.Frames(2);
+			Assert.Equal(new[] { "line28", "line29" }, Play.Labels());
 		}
 
 		[Fact]
@@ -177,6 +200,22 @@ namespace Tests
 			Host.Frame();
 			Assert.True(lowWaiting.active);
 			Assert.False(lowDropped.active);
+		}
+
+		[Fact]
+		public void PriorityManager_ResistingStateStaysActiveUnderAHigherOne()
+		{
+			Play.Fresh();
+			PS resisting = State("Resisting", 5, PS.Layer.Control, coming: PS.HigherLevelComming.Stay);
+			var top = new PS("Top", 10, PS.Layer.Control);
+			resisting.TryTakeFocus();
+			Host.Frame();
+			top.TryTakeFocus();
+			Host.Frame();
+			Assert.True(top.active && resisting.active);
+			top.LeaveFocus();
+			Host.Frame();
+			Assert.True(resisting.CanBeUse());
 		}
 	}
 }

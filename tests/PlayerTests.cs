@@ -32,7 +32,7 @@ namespace Tests
 			var output = Run( "# a scene by hand\nnew World\nnew World/Traces\n\nadd World/Traces Landenor.Helpers.TracesManager\n"
 				+ "set World/Transform.position 1,0,0\nset World/Traces/Transform.localPosition.y 2  # a struct member\n"
 				+ "get World/Traces/Transform.position\nset World/Traces/TracesManager.maxWindows 2\n"
-				+ "key LeftControl+LeftAlt+G 3\nget World/Traces/TracesManager.windowsVisibleCount\n" );
+				+ "key LeftControl+LeftAlt+G\nkey LeftControl+LeftAlt+G\nkey LeftControl+LeftAlt+G\nget World/Traces/TracesManager.windowsVisibleCount\n" );
 			Assert.Contains( "World/Traces/Transform.position = 1,2,0", output );
 			Assert.Contains( "World/Traces/TracesManager.windowsVisibleCount = 2", output );
 			Assert.Equal( 4, Time.frameCount );

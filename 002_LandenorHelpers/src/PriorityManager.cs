@@ -374,7 +374,7 @@ namespace Landenor.Helpers
                     if (tracing) Trace.Log(PriorityManagerTraceCategory, "ACTIVE:" + priorizer.name);
                     priorizer.active = true;
                 }
-                else
+                else if (priorizer.higherLevelComming != PriorityState.HigherLevelComming.Stay)
                 {
                     //Un-Actife
                     if (tracing) Trace.Log(PriorityManagerTraceCategory, "UN-ACTIVE:" + priorizer.name);

@@ -567,9 +567,9 @@ namespace Landenor.Helpers
 					if( !windowAddRemoveAlt ||
 						( windowAddRemoveAlt && ( Input.GetKey( KeyCode.LeftAlt ) || Input.GetKey( KeyCode.RightAlt ) ) ) )
 					{
-						if( Input.GetKey( windowAddKey ) || Input.GetKey( windowRemoveKey ) )
+						if( Input.GetKeyDown( windowAddKey ) || Input.GetKeyDown( windowRemoveKey ) )
 						{
-							windowsVisibleCount += Input.GetKey( windowAddKey ) ? 1 : -1;
+							windowsVisibleCount += Input.GetKeyDown( windowAddKey ) ? 1 : -1;
 							windowsVisibleCount = windowsVisibleCount < 0 ? 0 : windowsVisibleCount > maxWindows ? maxWindows : windowsVisibleCount;
 						}
 					}
@@ -722,7 +722,7 @@ namespace Landenor.Helpers
 				consoleWindow.AddDisplayedTrace( consoleTrace );
 			}
 
-			size += logString.Length;
+			size += consoleTrace.logString.Length;
 			while( size > maxSize )
 			{
 				size -= traces[ 0 ].logString.Length;
