@@ -115,6 +115,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SingletonScene_FindsTheNextSceneInstanceOnceItsSceneIsUnloaded()
+		{
+			Play.Fresh();
+			HelpersSingletonA first = new GameObject("First").AddComponent<HelpersSingletonA>();
+			Assert.Same(first, SingletonSceneGameObjectWithComponent<HelpersSingletonA>.Instance);
+			UnityEngine.Object.Destroy(first.gameObject);
+			Host.Frame();
+			HelpersSingletonA next = new GameObject("Next").AddComponent<HelpersSingletonA>();
+			Assert.Same(next, SingletonSceneGameObjectWithComponent<HelpersSingletonA>.Instance);
+		}
+
+		[Fact]
 		public void UnityMainThreadDispatcher_RunsWorkFromOtherThreadsInTheFrame()
 		{
 			Play.Fresh();
@@ -183,6 +195,30 @@ namespace Tests
 			DateTime start = DateTime.Now;
 			Host.Frames(4);
 			Assert.True(DateTime.Now - start >= TimeSpan.FromMilliseconds(140));
+		}
+
+		[Fact]
+		public void TimeDependentManager_ThreadStepsForALateSubscriberAndStaysPausedOverADisable()
+		{
+			Play.Fresh();
+			var go = new GameObject("Simulation");
+			go.SetActive(false);
+			TimeDependentManager manager = go.AddComponent<TimeDependentManager>();
+			manager.threaded = true;
+			manager.timeStep = 0.01f;
+			go.SetActive(true);
+			var stepped = new ManualResetEventSlim();
+			manager.onTimeDependentUpdate = () => stepped.Set();
+			Assert.True(stepped.Wait(5000));
+
+			manager.paused.val = true;
+			go.SetActive(false);
+			stepped.Reset();
+			go.SetActive(true);
+			Assert.False(stepped.Wait(300));
+			manager.paused.val = false;
+			Assert.True(stepped.Wait(5000));
+			go.SetActive(false);
 		}
 
 		[Fact]

@@ -11,6 +11,7 @@ namespace Tests
 {
 	public class OldSingletonA : MonoBehaviour { }
 	public class OldSingletonB : MonoBehaviour { }
+	public class OldSingletonC : MonoBehaviour { }
 
 	// The older helper copies kept in 003 (HelpersString, XmlStringSerializer, GenericConfigManager, HelpersTime,
 	// HelpersTransform, HelpersComponent, HelpersResources, HelpersUnityDesignPatterns).
@@ -120,6 +121,18 @@ namespace Tests
 			HelpersUnityDesignPatterns.SingletonAssignGameObjectWithComponent<OldSingletonA>.Instance = inScene;
 			HelpersUnityDesignPatterns.SingletonAssignGameObjectWithComponent<OldSingletonA>.Instance = new GameObject("A2").AddComponent<OldSingletonA>();
 			Assert.Same(inScene, HelpersUnityDesignPatterns.SingletonAssignGameObjectWithComponent<OldSingletonA>.Instance);
+		}
+
+		[Fact]
+		public void OldSceneSingletonFindsTheNextSceneInstanceOnceItsSceneIsUnloaded()
+		{
+			Host.Reset();
+			OldSingletonC first = new GameObject("C").AddComponent<OldSingletonC>();
+			Assert.Same(first, HelpersUnityDesignPatterns.SingletonSceneGameObjectWithComponent<OldSingletonC>.Instance);
+			UnityEngine.Object.Destroy(first.gameObject);
+			Host.Frame();
+			OldSingletonC next = new GameObject("C").AddComponent<OldSingletonC>();
+			Assert.Same(next, HelpersUnityDesignPatterns.SingletonSceneGameObjectWithComponent<OldSingletonC>.Instance);
 		}
 	}
 }

@@ -109,7 +109,7 @@ namespace Landenor.Helpers
 
             lastUnityFrameTime = UnityEngine.Time.realtimeSinceStartup;
 
-            if (realTime && threaded && onTimeDependentUpdate != null)
+            if (realTime && threaded)
                 if (thread == null)
                 {
                     paused.OnAppliedChange += paused_OnAppliedChange;
@@ -213,6 +213,8 @@ namespace Landenor.Helpers
             thread.Name = "TimeDependentManagerInternalThread";
             thread.Priority = threadPriority;
             threadStopRequested = false;
+            if (paused.val)
+                pauseManualResetEvent.Reset();
             if (enabled)
             {
                 Trace.Log("TimeDependentManager.CreateInternalThread() Starting internal thread ...");
@@ -245,8 +247,9 @@ namespace Landenor.Helpers
                 else
                 {
                     lastUpdateTime = time;
-                    if (onTimeDependentUpdate != null)
-                        onTimeDependentUpdate();
+                    OnTimeDependentUpdate callback = onTimeDependentUpdate;
+                    if (callback != null)
+                        callback();
                     double endUpdateTime = time;
                     sleepDuration = ((endUpdateTime - updateTime) < timeStep) ? (timeStep - (endUpdateTime - updateTime)) : 0;
                     startLoopTime = endUpdateTime + sleepDuration;

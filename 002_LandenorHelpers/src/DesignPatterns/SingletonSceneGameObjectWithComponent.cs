@@ -42,7 +42,6 @@ namespace Landenor.Helpers.DesignPatterns {
 							{
 								return default(TClass);
 							}
-							_instantiated = true;
 							TClass[] _instances = (TClass[])UnityEngine.Object.FindObjectsOfType(typeof(TClass));
 							if (_instances.Length > 0)
 							{
@@ -72,6 +71,7 @@ namespace Landenor.Helpers.DesignPatterns {
 									Trace.Log("Helpers.DesignPatterns.SingletonSceneGameObjectWithComponent<"+typeof(TClass).Name+">.Instance Instantiating ...");
 #endif
 
+								_instantiated = true;
 								GameObject _newGO = new GameObject(typeof(TClass).Name);
 								_instance = _newGO.AddComponent< TClass >();
 								UnityEngine.Object.DontDestroyOnLoad(_instance.gameObject);

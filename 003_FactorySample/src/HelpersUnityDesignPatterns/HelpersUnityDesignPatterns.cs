@@ -81,7 +81,7 @@ namespace HelpersUnityDesignPatterns
 	public static class SingletonSceneGameObjectWithComponent<T> where T : Component
 	{			
 		private static volatile T _instance = null;
-		private static volatile bool _instantiated = false; // If a gameobject in the scene implements this instance and if this scene is unloaded then _instantiated is true so a GameObject instance of this class will be create stupidly when accessed with the Instance property.
+		private static volatile bool _instantiated = false; // Set only when this class creates the GameObject (kept on load), so a GameObject instance of this class is not created again when accessed with the Instance property after it is destroyed; an instance found in the scene is looked up again once its scene is unloaded.
 		private static object _lock = new object();
 		
 		public static T Instance 
@@ -94,11 +94,9 @@ namespace HelpersUnityDesignPatterns
 					{
                         if (_instance == null) 
 						{
-							// Method to not create a gameobject if the singleton has been already is used in the scene and after the scene is unloaded.
+							// Method to not create a gameobject again once the one created here is destroyed.
 							if(_instantiated) 
 								return null;
-							
-							_instantiated = true;
 							
 							// Lookup for an instance inside the scene
 							T[] objs = (T[])Object.FindObjectsOfType(typeof(T));
@@ -113,6 +111,7 @@ namespace HelpersUnityDesignPatterns
 							}
 							else // Otherwise, create a GameObject instance anyway
 							{
+								_instantiated = true;
 								GameObject singleton = new GameObject(typeof(T).Name);
 								_instance = singleton.AddComponent<T>();
 								
