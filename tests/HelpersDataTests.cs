@@ -157,6 +157,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Texture2DCache_CancelAfterTheLoadKeepsTheCachedTexture()
+		{
+			Play.Fresh();
+			string url = Png(Helpers002.Folder(), "1.png", 64, 64);
+			Texture2DCacheManager cache = Texture2DCacheManager.Instance;
+			cache.quota = 1000;
+			var events = new List<object>();
+			WWWLoaderManagerWithCache.OnResourceStateChanged changed = (u, resource, loaded) => events.Add(loaded ? resource : null);
+			cache.AddRef(url, this, changed, cache.resourceImplementation);
+			cache.Load(url, changed);
+			Play.Until(() => events.Count == 1);
+			cache.Cancel(url);
+			cache.Load(url, changed);
+			Assert.Equal(2, events.Count);
+			Assert.Same(events[0], events[1]);
+			Host.Frames(3);
+			Assert.Equal(21, cache.cacheSize);
+			cache.Touch(events[0]);
+		}
+
+		[Fact]
 		public void Texture2DCache_FlushWhileDownloadingKeepsTheDownload()
 		{
 			Play.Fresh();

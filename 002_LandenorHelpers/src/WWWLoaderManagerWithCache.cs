@@ -246,7 +246,7 @@ namespace Landenor.Helpers
             }
             Trace.Log(string.Format("Helpers.WWWLoaderManagerWithCache.Cancel()\n{0}", url));
             CacheEntry entry = cache[url];
-            if (entry.load == false)
+            if (entry.load == false || entry.resource != null)
                 return;
             entry.load = false;
             WWWLoaderManager.Instance.Cancel(url);
