@@ -31,7 +31,7 @@ namespace Landenor.Helpers
             	inputsByName.Clear();
 
             	_config = value;
-            	if(_config == null)
+            	if(_config == null || _config.inputs == null)
 	            	return;
 
 				//rebuild the dictionary

@@ -59,7 +59,7 @@ namespace Landenor.Helpers
             {
                 UnityEngine.Texture2D texture2D = (UnityEngine.Texture2D)resource;
                 // See http://forum.unity3d.com/viewtopic.php?t=80326 for mipmap size computation (here generous computation of (mipmapCount+1)/mipmapCount = 4/3
-                return (int)(texture2D.width * texture2D.height * GetTextureFormatPixelSize(texture2D.format) * (texture2D.mipmapCount > 0 ? 4.0f / 3.0f : 1.0f) / 1024.0f);
+                return (int)(texture2D.width * texture2D.height * GetTextureFormatPixelSize(texture2D.format) * (texture2D.mipmapCount > 1 ? 4.0f / 3.0f : 1.0f) / 1024.0f);
             }
 
             public void Unload(object resource)

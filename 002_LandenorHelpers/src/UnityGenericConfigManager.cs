@@ -31,9 +31,14 @@ namespace Landenor.Helpers
 			
 			XmlReaderSettings st = new XmlReaderSettings();
 			XmlReader reader = XmlReader.Create(xmlFilenameFullPath, st);
-			datas = (TClass)s.Deserialize( reader );
-			
-			reader.Close();
+			try
+			{
+				datas = (TClass)s.Deserialize( reader );
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 	
 
@@ -50,9 +55,14 @@ namespace Landenor.Helpers
 			st.Indent = true;
 			st.IndentChars = "\t";
 			XmlWriter writer = XmlWriter.Create(xmlFilenameFullPath, st);
-			s.Serialize(writer, datas);
-			
-			writer.Close();
+			try
+			{
+				s.Serialize(writer, datas);
+			}
+			finally
+			{
+				writer.Close();
+			}
 		}
 	}
 }

@@ -164,7 +164,7 @@ namespace Landenor.Helpers.TransformExt
 			GameObject childTransformGameObject = null;
 			if( parent == null )
 			{
-				childTransformGameObject = GameObject.Find( name );
+				childTransformGameObject = GameObject.Find( "/" + name );
 				if( childTransformGameObject != null )
 				{
 					childTransform = childTransformGameObject.transform;
