@@ -109,6 +109,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OldWWWCacheGivesAFinishedResourceAgainAfterItsLoadIsCancelled()
+		{
+			Host.Reset();
+			Play.Fresh();
+			WWWLoaderManagerWithCache cache = new GameObject("Cache").AddComponent<WWWLoaderManagerWithCache>();
+			string a = "file://" + Path.GetFullPath("Assets/StreamingAssets/InputsManagerSample.xml");
+			cache.quota = 1 << 20;
+			string states = "";
+			WWWLoaderManagerWithCache.OnResourceStateChanged changed = (url, resource, loaded) => states += loaded ? "+" : "-";
+			cache.AddRef(a, this, changed, new TextResource());
+			cache.Load(a, changed);
+			Play.Until(() => states == "+");
+			int size = cache.cacheSize;
+			cache.Cancel(a);
+			cache.Load(a, changed);
+			Host.Frames(20);
+			Assert.Equal("++", states);
+			Assert.Equal(size, cache.cacheSize);
+		}
+
+		[Fact]
 		public void OldSingletonsFindCreateOrAssignTheirInstance()
 		{
 			Host.Reset();

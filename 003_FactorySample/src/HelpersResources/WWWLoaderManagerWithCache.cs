@@ -82,6 +82,11 @@ namespace HelpersResources
 					Debug.Log(string.Format("WWWLoaderManagerWithCache.Clear() Cancelling resource download.\n{0}", cacheEntry.Value.url));
 					WWWLoaderManager.Instance.Cancel(cacheEntry.Value.url);
 				}
+				else
+				{
+					cacheEntry.Value.CallOnResourceStateChanged(false);
+					cacheEntry.Value.resourceImplementation.Unload(cacheEntry.Value.resource);
+				}
 			}
 			cache.Clear();
 			lru.Clear();
@@ -187,7 +192,7 @@ namespace HelpersResources
 			Debug.Log(string.Format("WWWLoaderManagerWithCache.Cancel()\n{0}", url));
 			
 			CacheEntry cacheEntry = cache[url];
-			if(!cacheEntry.load)
+			if(!cacheEntry.load || cacheEntry.resource != null)
 				return;
 
 			cacheEntry.load = false;
