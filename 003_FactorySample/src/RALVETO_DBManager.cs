@@ -128,11 +128,15 @@ public class RALVETO_DBManager : MonoBehaviour
 	public List<DBRoute> getRoutes(DBRoute.Type type)
 	{
 		LoadRoutes(type);
+		if ( ! routesByType.ContainsKey(type))
+			return (null);
 		return (routesByType[type]);
 	}
 
 	public DBRoute getRouteById(uint id)
 	{
+		if ( ! routesById.ContainsKey(id))
+			return (null);
 		return (routesById[id]);
 	}
 

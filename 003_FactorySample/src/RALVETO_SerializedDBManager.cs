@@ -49,6 +49,11 @@ public class RALVETO_SerializedDBManager : MonoBehaviour
 
     public void LoadArtworks(OnArtworksLoaded callback)
     {
+        if (config != null)
+        {
+            callback();
+            return;
+        }
         waitingCallBacks.Add(callback);
 
         if (artworksLoaded == true)
@@ -79,10 +84,11 @@ public class RALVETO_SerializedDBManager : MonoBehaviour
 
         if (!string.IsNullOrEmpty(www.error))
         {
-            yield return null;
+            yield break;
         }
 
         string xmlContent = www.text;
+        www.Dispose();
         config = XmlStringSerializer.XmlDeserializeFromString<RALVETODatasConfig>(xmlContent);
         Debug.LogWarning(config.artworks.Count() + " artworks found");
 
