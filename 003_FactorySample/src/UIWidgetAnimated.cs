@@ -61,7 +61,7 @@ public class UIWidgetAnimated : MonoBehaviour
 				animation.Play(animationState.name);
 			}
 		}
-		else
+		else if (!show)
 		{
 			gameObject.active = false;
 		}
@@ -101,10 +101,13 @@ public class UIWidgetAnimated : MonoBehaviour
 
 	public void ShowTip()
 	{
-		AnimationState animationState = animation[showTipAnimationClip.name];
+		AnimationState animationState = showTipAnimationClip != null ? animation[showTipAnimationClip.name] : null;
 		if (_visible)
 		{
-			animationState.time = 0;
+			if (animationState != null)
+			{
+				animationState.time = 0;
+			}
 			return;
 		}
 
