@@ -88,6 +88,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ATipWithoutAnAnimationShowsAndStaysShown()
+        {
+            Assert.Equal(new[] { "true", "true" }, Play.Ask("Museum", "frames 1", "new Tip", "add Tip UIWidgetAnimated", "active Tip false",
+                "call Tip/UIWidgetAnimated.ShowTip", "get Tip/GameObject.activeSelf", "call Tip/UIWidgetAnimated.ShowTip", "get Tip/GameObject.activeSelf"));
+        }
+
+        [Fact]
         public void ArtworkDatabaseOfTheAppLanguageGivesTheArtworkPanelItsArtworkAndTheArtworksOfASpace()
         {
             Assert.Equal(new[] { "null", "INV-0002", "Head of Buddha", "null", "[DBArtwork, DBArtwork]" }, Play.Ask("Museum", "frames 1",
@@ -95,6 +102,21 @@ namespace Tests
                 "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork", "frames 3", "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork",
                 "get Panels/Oeuvre/Title/UILabel.text", "set Panels/Oeuvre/UIPanelOeuvre.currentArtwork INV-9999",
                 "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork", "call Database/RALVETO_SerializedDBManager.GetArtworksInSpace Peintures"));
+        }
+
+        [Fact]
+        public void DatabaseAnswersAPanelAskingAfterItsLoad_AMissingLanguageFileLoadsNothing_AnUnknownRouteIsNull()
+        {
+            Assert.Equal(new[] { "INV-0002", "INV-0003", "Nature morte aux fruits", "null", "null" }, Play.Ask("Museum", "frames 1",
+                "set Panels/Oeuvre/UIPanelOeuvre.currentArtwork INV-0002", "frames 3", "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork",
+                "new Oeuvre2", "add Oeuvre2 UIPanelOeuvre", "set Oeuvre2/UIPanelOeuvre.currentArtwork INV-0003", "get Oeuvre2/UIPanelOeuvre.currentArtwork",
+                "get Oeuvre2/UIPanelOeuvre.artwork.title", "new Routes", "add Routes RALVETO_DBManager", "call Routes/RALVETO_DBManager.getRouteById 1",
+                "call Routes/RALVETO_DBManager.getRoutes ARTWORK"));
+            Host.Reset();
+            string output = Play.Run("Museum", "frames 1", "call ConfigManager/ConfigManager.set_Item AppliLanguageCode DE",
+                "set Panels/Oeuvre/UIPanelOeuvre.currentArtwork INV-0002", "frames 3", "get Panels/Oeuvre/UIPanelOeuvre.currentArtwork");
+            Assert.Equal(new[] { "null" }, Play.Values(output));
+            Assert.DoesNotContain("[Error]", output);
         }
 
         [Fact]
@@ -137,6 +159,19 @@ namespace Tests
                 "get Panels/Home/SnapDraggablePanel.CurrentSnapIndex", "get CommonWidgets/ButtonRight/GameObject.activeSelf",
                 "new Mover", "add Mover TweenPositionExt", "call Mover/TweenPositionExt.Begin @Mover 0.5 10,20,0", "frames 30",
                 "get Mover/Transform.localPosition", "get Mover/TweenPositionExt.enabled"));
+        }
+
+        [Fact]
+        public void VerticalSnapPanelMovesUpToTheNextElementAndSnapsToTheNearestOrAfterAFlickUpToTheNextOne()
+        {
+            const string Press = "send Panels/Routes OnPress ", View = "Panels/Routes/View/Transform.localPosition";
+            Assert.Equal(new[] { "0,-600,0", "-0,600,0", "0,1200,0", "2", "0,1800,0", "3" }, Play.Ask("Museum", "frames 2",
+                "send Panels/Home/PagesView/Grid/PageRoutes OnClick", "frames 5", "set " + Routes + "UIGridExt.arrangement Vertical",
+                "call " + Routes + "UIGridExt.Reposition", "get " + Routes + "Item2/Transform.localPosition", Right, "frames 15", "get " + View,
+                Press + "true", "set " + View + " 0,1000,0", "frames 150", Press + "false", "frames 15", "get " + View,
+                "get Panels/Routes/SnapDraggablePanelWithLRButtons.CurrentSnapIndex",
+                Press + "true", "set " + View + " 0,1300,0", "frames 2", Press + "false", "frames 15", "get " + View,
+                "get Panels/Routes/SnapDraggablePanelWithLRButtons.CurrentSnapIndex"));
         }
     }
 }

@@ -83,7 +83,7 @@ public class SnapDraggablePanel : MonoBehaviour
 				if (uiGrid.arrangement == UIGridExt.Arrangement.Horizontal) // check distance
 					distDrag = uiDraggablePanel.transform.localPosition.x - startPosDrag.x;
 				else
-					distDrag = uiDraggablePanel.transform.localPosition.y - startPosDrag.y;
+					distDrag = startPosDrag.y - uiDraggablePanel.transform.localPosition.y;
 				timeDrag = Time.time - startTimeDrag;
 				
 				float velocity = distDrag/timeDrag; // Velocity of change
@@ -128,8 +128,8 @@ public class SnapDraggablePanel : MonoBehaviour
 	{
 		if (uiDraggablePanel == null || uiGrid == null)
 			return -1;
-		int xPos = Mathf.RoundToInt((uiGrid.arrangement == UIGridExt.Arrangement.Horizontal ? child.localPosition.x : child.localPosition.y)/uiGrid.cellWidth);
-		int yPos = Mathf.RoundToInt((uiGrid.arrangement == UIGridExt.Arrangement.Horizontal ? -child.localPosition.y : -child.localPosition.x)/uiGrid.cellHeight);
+		int xPos = Mathf.RoundToInt(uiGrid.arrangement == UIGridExt.Arrangement.Horizontal ? child.localPosition.x/uiGrid.cellWidth : -child.localPosition.y/uiGrid.cellHeight);
+		int yPos = Mathf.RoundToInt(uiGrid.arrangement == UIGridExt.Arrangement.Horizontal ? -child.localPosition.y/uiGrid.cellHeight : child.localPosition.x/uiGrid.cellWidth);
 		return (yPos * uiGrid.maxPerLine) + xPos;
 	}
 	
@@ -203,18 +203,18 @@ public class SnapDraggablePanel : MonoBehaviour
 			else
 			{
 				pos.x = (_currentSnapIndex % uiGrid.maxPerLine) * (-uiGrid.cellWidth);
-				pos.y = ((int)(_currentSnapIndex / uiGrid.maxPerLine)) * (-uiGrid.cellHeight);
+				pos.y = ((int)(_currentSnapIndex / uiGrid.maxPerLine)) * uiGrid.cellHeight;
 			}
 		}
 		else // Grid is vertical
 		{
 			if (uiGrid.maxPerLine == 0)
 			{
-				pos.y = _currentSnapIndex * -uiGrid.cellHeight;
+				pos.y = _currentSnapIndex * uiGrid.cellHeight;
 			}
 			else
 			{
-				pos.y = (_currentSnapIndex % uiGrid.maxPerLine) * (-uiGrid.cellHeight);
+				pos.y = (_currentSnapIndex % uiGrid.maxPerLine) * uiGrid.cellHeight;
 				pos.x = ((int)(_currentSnapIndex / uiGrid.maxPerLine)) * (-uiGrid.cellWidth);
 			}
 		}
