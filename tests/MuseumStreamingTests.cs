@@ -46,6 +46,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AHighTextureArrivingBeforeTheOneListedAheadOfItIsSwappedInToo()
+        {
+            Host.Reset();
+            if (Directory.Exists(TexturesHigh))
+            {
+                Directory.Delete(TexturesHigh, true);
+            }
+            Play.Load("Museum", "frames 100");
+            // The normal map's bundle already loaded (as by another artwork sharing it): it comes back at once, before the main texture's
+            Landenor.Helpers.AssetBundlesManager.Instance.Load("file://" + Path.Combine(TexturesHigh, "INV-0003_normal_high.unity3d"), (url, bundle) => { });
+            Host.Frames(5);
+            Play.Execute("set Artwork_INV-0003/Mesh/StreamHighTexture.highTextureEnabled true", "frames 10");
+            Material material = Host.objects.Single(o => o.name == "Artwork_INV-0003").transform.Find("Mesh").renderer.material;
+            Assert.Equal(new[] { "INV-0003_high", "INV-0003_normal_high" }, new[] { material.GetTexture("_MainTex").name, material.GetTexture("_BumpMap").name });
+        }
+
+        [Fact]
         public void CopierSkipsAFileItCannotReadAndCopiesTheNextOnes()
         {
             string missing = Path.Combine(TexturesHigh, "Missing_high.unity3d");
@@ -85,6 +102,22 @@ namespace Tests
         public void LightmapBundlesReplaceFarAndNearMaps()
         {
             Lightmaps("set Lightmaps/SwapLightmapsStreamingRALVETO.extension ASSETBUNDLE", "call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
+            Play.Until(() => High(LightmapSettings.lightmaps));
+        }
+
+        [Fact]
+        public void LightmapBundlesComeBackWhenTheLevelIsLoadedAgainAndForAnotherLevelWithTheSameLightmaps()
+        {
+            Lightmaps("set Lightmaps/SwapLightmapsStreamingRALVETO.extension ASSETBUNDLE");
+            LightmapData[] scene = LightmapSettings.lightmaps;
+            Play.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
+            Play.Until(() => High(LightmapSettings.lightmaps));
+            // The level loaded again: the near maps from the cache
+            LightmapSettings.lightmaps = scene;
+            Play.Execute("call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
+            Play.Until(() => High(LightmapSettings.lightmaps));
+            LightmapSettings.lightmaps = scene;
+            Play.Execute("set Panels/Map3D/UIPanel3DMap.levelName.val Level2", "call Lightmaps/SwapLightmapsStreamingRALVETO.StartProcess");
             Play.Until(() => High(LightmapSettings.lightmaps));
         }
 

@@ -18,7 +18,7 @@ namespace Tests
     {
         static readonly Type[] singletons = { typeof(SingletonGameObjectWithComponent<>), typeof(SingletonSceneGameObjectWithComponent<>), typeof(SingletonSceneOnlyGameObjectWithComponent<>) };
 
-        // A new play, as the editor starts it: a fresh world and the scripts reloaded (singletons look for their instance again).
+        // A new play, as the editor starts it: a fresh world and the scripts reloaded (singletons look for their instance again, static caches are empty).
         public static void Fresh()
         {
             Host.Reset();
@@ -31,6 +31,10 @@ namespace Tests
                 }
             }
             typeof(NavigationCamera).GetField("firstInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            foreach (FieldInfo cache in typeof(SwapLightmapsStreaming).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                ((System.Collections.IDictionary)cache.GetValue(null)).Clear();
+            }
         }
 
         public static void Load(string scene, params string[] commands)

@@ -37,6 +37,8 @@ public class StreamHighTexture : MonoBehaviour
 
         int countMaterials = texturePropNames.Count;
         platformDirectoryName = "android/";
+        lowQualTextures.AddRange(new Texture[textureNames.Count]);
+        highQualTextures.AddRange(new Texture[textureNames.Count]);
         for (int i = 0; i < textureNames.Count; i++)
         {
             string textureName = textureNames[i];
@@ -47,7 +49,8 @@ public class StreamHighTexture : MonoBehaviour
                     string propName = texturePropNames[i];
                     var texture = renderer.materials[j].GetTexture(propName);
 
-                    lowQualTextures.Insert(i, texture);
+                    lowQualTextures[i] = texture;
+                    break;
                 }
             }
         }
@@ -149,7 +152,7 @@ public class StreamHighTexture : MonoBehaviour
         if (texture != null && textureNames.Contains(texture.name))
         {
             int index = textureNames.FindIndex(s => s == texture.name);
-            highQualTextures.Insert(index, texture);
+            highQualTextures[index] = texture;
             _fileLoadingState[_fileUrlByTextureName[texture.name]] = LoadingState.Loaded;
         }
 	}

@@ -173,10 +173,7 @@ public class SwapLightmapsStreaming : MonoBehaviour
 				downloadedLightmapsIndex.Add(textureAbsoluteUri, i);
 			}
 			
-			if (!ligthmapsInLevel.ContainsKey(textureAbsoluteUri))
-			{
-				ligthmapsInLevel.Add(textureAbsoluteUri, lastLevelLoadedName);
-			}			
+			ligthmapsInLevel[textureAbsoluteUri] = lastLevelLoadedName;			
 			
 			// LightMapNear
 			if (ModeLightMaps == MODELIGHTMAPS.DUAL)
@@ -184,7 +181,7 @@ public class SwapLightmapsStreaming : MonoBehaviour
 				
 				string textureNearRelativeUri = directoryPath + _lightmaparray[i].lightmapNear.name + suffix + "." + extensionString;
 				string textureNearAbsoluteUri = Landenor.Helpers.Resources.GetWWWFileResourceLocation(textureNearRelativeUri, location);
-                AssetBundlesManager.Instance.Unload(textureNearAbsoluteUri, true);
+                AssetBundlesManager.Instance.Unload(textureNearAbsoluteUri, false);
 				
 				if (downloadedLigthmapsNear.ContainsKey(textureNearAbsoluteUri))
 				{
@@ -212,10 +209,7 @@ public class SwapLightmapsStreaming : MonoBehaviour
 					downloadedLightmapsNearIndex.Add(textureNearAbsoluteUri, i);
 				}			
 				
-				if (!ligthmapsNearInLevel.ContainsKey(textureNearAbsoluteUri))
-				{
-					ligthmapsNearInLevel.Add(textureNearAbsoluteUri, lastLevelLoadedName);
-				}								
+				ligthmapsNearInLevel[textureNearAbsoluteUri] = lastLevelLoadedName;								
 			}
 		}
 		
