@@ -170,7 +170,7 @@ public class IslandViewer : MonoBehaviour
         Vector3 pos = _previousCameraObject.transform.position - camOrbit.TargetPosition;
         Vector3 normedPos = pos.normalized;
         Vector3 newCamPosition = camOrbit.TargetPosition + Vector3.Scale(normedPos, new Vector3(radius, radius, radius));
-        float asin = Mathf.Asin(-normedPos.y / Mathf.Sqrt(normedPos.x * normedPos.x + normedPos.z * normedPos.z));
+        float asin = Mathf.Asin(-normedPos.y);
         Vector3 up = new Vector3(0, Mathf.Cos(asin), 0);
         Quaternion rot = Quaternion.LookRotation(-pos, up);
         camOrbit.SetInitialPosAndRot(newCamPosition, rot.eulerAngles);
