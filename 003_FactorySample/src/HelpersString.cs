@@ -99,7 +99,7 @@ public static class HelpersString
 	public static string GetFileExtension(string pathname)
 	{
 		int position = pathname.LastIndexOf(".");
-		return (position == -1 ? string.Empty : pathname.Substring(position + 1));
+		return (position == -1 || position < pathname.LastIndexOf("/") ? string.Empty : pathname.Substring(position + 1));
 	}
 	
 	public static string GetFilenameWithoutExtension(string pathname)
@@ -113,7 +113,7 @@ public static class HelpersString
 	public static string GetPath(string pathname)
 	{
 		int position = pathname.LastIndexOf("/");
-		return (position == -1 ? pathname : pathname.Substring(0, position));
+		return (position == -1 ? string.Empty : pathname.Substring(0, position));
 	}
 	
 	public static string localURLPrefix = "file://";

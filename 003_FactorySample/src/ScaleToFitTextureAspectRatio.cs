@@ -29,7 +29,7 @@ public class ScaleToFitTextureAspectRatio : MonoBehaviour {
 			lastTexture = null;
 		}
 				
-		if ( (material.mainTexture) != lastTexture )
+		if ( (material.mainTexture) != lastTexture && material.mainTexture != null )
 		{
 			lastTexture = material.mainTexture;
 			

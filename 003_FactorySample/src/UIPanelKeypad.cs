@@ -26,7 +26,10 @@ public class UIPanelKeypad : MonoBehaviour
 
     public void OnEnable()
     {
-        valueStr = string.Empty;
+        if (flushOnEnable)
+        {
+            valueStr = string.Empty;
+        }
     }
 
     public void OnKey0()

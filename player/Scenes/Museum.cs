@@ -73,6 +73,7 @@ namespace Player.Scenes
 			var favorites = SlideShow<UIPanelFavorites>( "Favorites", panels );
 
 			var keypad = Panel( "Keypad", panels, false ).AddComponent<UIPanelKeypad>();
+			keypad.flushOnEnable = true;
 			keypad.uiLabelValue = Widget<UILabel>( "Value", keypad.transform );
 			foreach( var key in new[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "C", "Validate" } )
 			{
