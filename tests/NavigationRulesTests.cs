@@ -72,6 +72,42 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ClickToGoThatKeysDoNotStop_StillWalksToATap()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.UseClicToGo true", "set Player/NavigationController_ClickToGo.StopOnUserControl false", "frames 2",
+				"touch begin 1 612 200", "frames 2", "touch end 1 612 200", "frames 2" );
+			Assert.True( nav.GetController<NavigationController_ClickToGo>().IsGoingToTarget );
+			Play.Execute( "frames 100" );
+			Assert.True( Pos.z > 6f );
+		}
+
+		[Fact]
+		public void SwitchingTheControlMode_LetsAPathOrATransitionFinish()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.Path @Path", "frames 60", "set Player/NavigationManager.CurrentControlMode LOOK", "frames 400" );
+			Near( new Vector3( 4, 1, 2 ), Pos );
+			Assert.Null( nav.Path );
+			Play.Execute( "set Player/NavigationController_Transition.TransitionTime 1", "set Player/NavigationManager.TransitionTarget @TransitionTarget",
+				"frames 20", "set Player/NavigationManager.CurrentControlMode WALK", "frames 80" );
+			Near( new Vector3( 5, 1, -5 ), Pos );
+			Assert.Null( nav.TransitionTarget );
+			Assert.True( nav.MainController is NavigationController_Walk && nav.MainController.CanControl.CanBeUse() );
+		}
+
+		[Fact]
+		public void NoneCameraMode_ComesBackWhenAForcedTargetIsCleared()
+		{
+			Host.Reset();
+			var nav = Scene( "set Player/NavigationManager.CurrentCameraMode NONE", "frames 2", "set Player/NavigationManager.ForcedTarget @Statue", "frames 2" );
+			Assert.IsType<NavigationCamera_FixedTransform>( nav.MainCamera );
+			Play.Execute( "set Player/NavigationManager.ForcedTarget null", "frames 2" );
+			Assert.IsType<NavigationCamera_None>( nav.MainCamera );
+			Assert.True( nav.MainCamera.enabled );
+		}
+
+		[Fact]
 		public void OrbitWithoutTarget_FallsBackToThePreviousMode()
 		{
 			Host.Reset();

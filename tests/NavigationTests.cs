@@ -224,6 +224,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FirstPerson_APausedFrameLeavesTheBobAsItWas()
+		{
+			Host.Reset();
+			Scene( "axis Vertical 1", "frames 33" );
+			Vector3 cam = Cam;
+			Host.frameTime = 0f;
+			try
+			{
+				Host.Frames( 3 );
+				Near( cam, Cam, 0.001f );
+			}
+			finally
+			{
+				Host.frameTime = 0.02f;
+			}
+			Play.Execute( "frames 10" );
+			Assert.True( Cam.z > cam.z && Mathf.Abs( Cam.y - 1.8f ) < 0.3f, Cam.ToString() );
+		}
+
+		[Fact]
 		public void Orbit_RotatesZoomsAutoRotatesAndFits()
 		{
 			Host.Reset();

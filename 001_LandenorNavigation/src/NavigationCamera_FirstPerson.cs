@@ -99,7 +99,7 @@ namespace Landenor.Navigation
         {
             base.GlobalUpdate();
 
-            if (headbob)
+            if (headbob && Time.deltaTime > 0.0f)
             {
                 UpdateHeadBob();
             }
@@ -225,12 +225,11 @@ namespace Landenor.Navigation
                     break;
                 case Gesture.GestureState.Ended:
                 case Gesture.GestureState.Failed:
+                case Gesture.GestureState.Cancelled:
                     {
                         _scale2d = false;
                         _navigation.ControlGUIPriority.LeaveFocus();
                     }
-                    break;
-                case Gesture.GestureState.Cancelled:
                     break;
             }
         }

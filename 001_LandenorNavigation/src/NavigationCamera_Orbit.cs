@@ -250,6 +250,11 @@ namespace Landenor.Navigation
 			{
 				_pan2dDeltaPosition = Vector2.zero;
 			}
+			
+			if (_scale2d)
+			{
+				_scale2dDeltaScale = 0f;
+			}
 		}
 		
 		//! \brief This function is called once per frame. (only NavigationCamera_Orbit)
@@ -466,6 +471,7 @@ namespace Landenor.Navigation
 					break;
 				case Gesture.GestureState.Ended:
 				case Gesture.GestureState.Failed:
+				case Gesture.GestureState.Cancelled:
 					_pan2d = false;
 					break;
 			}
@@ -492,6 +498,7 @@ namespace Landenor.Navigation
 					break;
 				case Gesture.GestureState.Ended:
 				case Gesture.GestureState.Failed:
+				case Gesture.GestureState.Cancelled:
 					_scale2d = false;
 					_navigation.ControlGUIPriority.LeaveFocus();
 					break;

@@ -183,6 +183,8 @@ namespace Landenor.Navigation {
       ApplyTransform();
 
       if (_pan2d) _pan2dDeltaPosition = Vector2.zero;
+      if (_scale2d) _scale2dDeltaScale = 0f;
+      if (_rotate2d) _rotate2dDeltaRotation = 0f;
     }
 
     private void ComputeCameraPosition() {
@@ -342,6 +344,7 @@ namespace Landenor.Navigation {
           break;
         case Gesture.GestureState.Ended:
         case Gesture.GestureState.Failed:
+        case Gesture.GestureState.Cancelled:
           _pan2d = false;
           break;
       }
@@ -360,6 +363,7 @@ namespace Landenor.Navigation {
           break;
         case Gesture.GestureState.Ended:
         case Gesture.GestureState.Failed:
+        case Gesture.GestureState.Cancelled:
           _scale2d = false;
           break;
       }
@@ -379,6 +383,7 @@ namespace Landenor.Navigation {
           break;
         case Gesture.GestureState.Ended:
         case Gesture.GestureState.Failed:
+        case Gesture.GestureState.Cancelled:
           _rotate2d = false;
           _navigation.ControlGUIPriority.LeaveFocus();
           break;

@@ -323,7 +323,7 @@ namespace Landenor.Navigation
                 }
 
                 // Handle input
-                if (_tapGestureRecognized && StopOnUserControl)
+                if (_tapGestureRecognized)
                 {
                     _tapGestureRecognized = false;
                     Ray ray = _navigation.Camera.ScreenPointToRay(_tapGestureTouchPos);

@@ -114,6 +114,7 @@ namespace Landenor.Navigation
 	                break;
                 case Gesture.GestureState.Ended:
                 case Gesture.GestureState.Failed:
+                case Gesture.GestureState.Cancelled:
 					_navigation.ControlGUIPriority.LeaveFocus();
 					_pan2d = false;
 	                break;

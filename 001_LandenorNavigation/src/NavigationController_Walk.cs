@@ -299,6 +299,7 @@ namespace Landenor.Navigation
 				
 				case TouchScript.Gestures.Gesture.GestureState.Ended:
 				case TouchScript.Gestures.Gesture.GestureState.Failed:
+				case TouchScript.Gestures.Gesture.GestureState.Cancelled:
 					_pan2d					= false;
 					_navigation.ControlGUIPriority.LeaveFocus();
 					break;

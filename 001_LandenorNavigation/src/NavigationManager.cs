@@ -461,6 +461,8 @@ namespace Landenor.Navigation
 				SetDirPad(true);
 				SetTouchPad(true);
 				SetClicToGo(true);
+				SetPath(true);
+				SetTransition(true);
 				
 				_prevControlMode = CurrentControlMode;
 			}
@@ -686,6 +688,25 @@ namespace Landenor.Navigation
 							else if(DebugTraces)
 							{
 								Trace.Log("Navigation", "[NavigationManager] SetCameraTarget(): Failed setting Helico-style/RTS camera, because the correct NavigationCamera instance was not found !");
+							}
+						}
+						break;
+							
+						case CameraMode.NONE:
+						{
+							if(_navigCameras.ContainsKey("NavigationCamera_None"))
+							{
+								if(DebugTraces)
+								{
+									Trace.Log("Navigation", "[NavigationManager] SetCameraTarget(): Set camera to mode None.");
+								}
+
+								_mainCamera = _navigCameras["NavigationCamera_None"];
+								_mainCamera.enabled = true;
+							}
+							else if(DebugTraces)
+							{
+								Trace.Log("Navigation", "[NavigationManager] SetCameraTarget(): Failed setting NoneMode camera, because the correct NavigationCamera instance was not found !");
 							}
 						}
 						break;
