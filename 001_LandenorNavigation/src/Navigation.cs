@@ -258,7 +258,7 @@ namespace Landenor.Navigation
 				if (Time.frameCount == _rotateOnceFrame)
 					return ;
 				
-				if (rotationX > 0f || rotationY > 0f)
+				if (rotationX != 0f || rotationY != 0f)
 					_rotateOnceFrame = Time.frameCount;
 			}
 
@@ -279,7 +279,7 @@ namespace Landenor.Navigation
 				if (Time.frameCount == _rotateOnceFrame)
 					return ;
 				
-				if (rotationX > 0f)
+				if (rotationX != 0f)
 					_rotateOnceFrame = Time.frameCount;
 			}
 
@@ -298,7 +298,7 @@ namespace Landenor.Navigation
 				if (Time.frameCount == _rotateOnceFrame)
 					return ;
 
-				if (rotationY > 0f)
+				if (rotationY != 0f)
 					_rotateOnceFrame = Time.frameCount;
 			}
 
@@ -357,7 +357,7 @@ namespace Landenor.Navigation
 				if (Time.frameCount == _moveOnceFrame)
 					return ;
 
-				if (right > 0f || front > 0f)
+				if (right != 0f || front != 0f)
 					_moveOnceFrame = Time.frameCount;
 			}
 			
@@ -524,7 +524,7 @@ namespace Landenor.Navigation
 
 		private void OnControllerColliderHit (ControllerColliderHit hit)
 		{
-			if (hit.collider.gameObject != activePlatform)
+			if (hit.collider.gameObject.transform != activePlatform)
 			{
 				activePlatform	= hit.collider.gameObject.transform;
 				LastMatrix = hit.collider.gameObject.transform.localToWorldMatrix;
@@ -591,7 +591,7 @@ namespace Landenor.Navigation
 					{
 						playerMeshRoot.GetChild(i).gameObject.SetActive(true);
 					}
-					else
+					else if (playerMeshRoot.GetChild(i).gameObject.name != "HeadPos")
 					{
 						playerMeshRoot.GetChild(i).gameObject.SetActive(false);
 					}

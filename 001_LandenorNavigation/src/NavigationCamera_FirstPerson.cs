@@ -171,6 +171,7 @@ namespace Landenor.Navigation
             {
                 _scale2d = false;
                 _scale2dDeltaScale = 0;
+                _navigation.ControlGUIPriority.LeaveFocus();
             }
         }
 

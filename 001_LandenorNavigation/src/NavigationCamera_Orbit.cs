@@ -152,7 +152,7 @@ namespace Landenor.Navigation
 						Parameters.ZoomMaximumDistance = _camDistanceTo;
 					}
 
-					_savedCamDistance = _camDistanceTo;
+					_savedCamDistance = _navigation.CameraDistance;
 				}
 			}
 			else
@@ -413,6 +413,7 @@ namespace Landenor.Navigation
 			{
 				_scale2d = false;
 				_scale2dDeltaScale = 0f;
+				_navigation.ControlGUIPriority.LeaveFocus();
 			}
 		}
 		

@@ -285,6 +285,7 @@ namespace Landenor.Navigation {
       if (_rotate2d) {
         _rotate2d = false;
         _rotate2dDeltaRotation = 0f;
+        _navigation.ControlGUIPriority.LeaveFocus();
       }
     }
 

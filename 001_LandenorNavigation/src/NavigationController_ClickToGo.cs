@@ -279,12 +279,12 @@ namespace Landenor.Navigation
                 }
             }
 
+            _TargetMarker.SetActive(false);
             if (_canControl.CanBeUse())
             {
                 // Show target
                 if (ShowTarget)
                 {
-                    _TargetMarker.SetActive(false);
                     Ray ray = _navigation.Camera.ScreenPointToRay(Input.mousePosition);
                     RaycastHit hit;
                     if (Physics.Raycast(ray, out hit, ClickHandleMaximumDistance, RaycastLayerMask.value) && (hit.distance > ClickHandleMininimumDistance))

@@ -203,6 +203,7 @@ namespace Landenor.Navigation
 			{
 				_pan2d				= false;
 				_pan2dDeltaPosition	= Vector2.zero;
+				_navigation.ControlGUIPriority.LeaveFocus();
 			}
 		}
 		
