@@ -99,7 +99,7 @@ namespace Landenor.Navigation
         {
             base.GlobalUpdate();
 
-            if (headbob)
+            if (headbob && Time.deltaTime > 0.0f)
             {
                 UpdateHeadBob();
             }
@@ -171,6 +171,7 @@ namespace Landenor.Navigation
             {
                 _scale2d = false;
                 _scale2dDeltaScale = 0;
+                _navigation.ControlGUIPriority.LeaveFocus();
             }
         }
 
@@ -225,12 +226,11 @@ namespace Landenor.Navigation
                     break;
                 case Gesture.GestureState.Ended:
                 case Gesture.GestureState.Failed:
+                case Gesture.GestureState.Cancelled:
                     {
                         _scale2d = false;
                         _navigation.ControlGUIPriority.LeaveFocus();
                     }
-                    break;
-                case Gesture.GestureState.Cancelled:
                     break;
             }
         }

@@ -152,7 +152,7 @@ namespace Landenor.Navigation
 						Parameters.ZoomMaximumDistance = _camDistanceTo;
 					}
 
-					_savedCamDistance = _camDistanceTo;
+					_savedCamDistance = _navigation.CameraDistance;
 				}
 			}
 			else
@@ -249,6 +249,11 @@ namespace Landenor.Navigation
 			if (_pan2d)
 			{
 				_pan2dDeltaPosition = Vector2.zero;
+			}
+			
+			if (_scale2d)
+			{
+				_scale2dDeltaScale = 0f;
 			}
 		}
 		
@@ -408,6 +413,7 @@ namespace Landenor.Navigation
 			{
 				_scale2d = false;
 				_scale2dDeltaScale = 0f;
+				_navigation.ControlGUIPriority.LeaveFocus();
 			}
 		}
 		
@@ -466,6 +472,7 @@ namespace Landenor.Navigation
 					break;
 				case Gesture.GestureState.Ended:
 				case Gesture.GestureState.Failed:
+				case Gesture.GestureState.Cancelled:
 					_pan2d = false;
 					break;
 			}
@@ -492,6 +499,7 @@ namespace Landenor.Navigation
 					break;
 				case Gesture.GestureState.Ended:
 				case Gesture.GestureState.Failed:
+				case Gesture.GestureState.Cancelled:
 					_scale2d = false;
 					_navigation.ControlGUIPriority.LeaveFocus();
 					break;

@@ -80,6 +80,7 @@ namespace Landenor.Navigation
 			{
 				_pan2d = false;
 				_pan2dDeltaPosition = Vector2.zero;
+				_navigation.ControlGUIPriority.LeaveFocus();
 			}
 		}
 		
@@ -114,6 +115,7 @@ namespace Landenor.Navigation
 	                break;
                 case Gesture.GestureState.Ended:
                 case Gesture.GestureState.Failed:
+                case Gesture.GestureState.Cancelled:
 					_navigation.ControlGUIPriority.LeaveFocus();
 					_pan2d = false;
 	                break;

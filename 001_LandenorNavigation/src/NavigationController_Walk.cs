@@ -203,6 +203,7 @@ namespace Landenor.Navigation
 			{
 				_pan2d				= false;
 				_pan2dDeltaPosition	= Vector2.zero;
+				_navigation.ControlGUIPriority.LeaveFocus();
 			}
 		}
 		
@@ -299,6 +300,7 @@ namespace Landenor.Navigation
 				
 				case TouchScript.Gestures.Gesture.GestureState.Ended:
 				case TouchScript.Gestures.Gesture.GestureState.Failed:
+				case TouchScript.Gestures.Gesture.GestureState.Cancelled:
 					_pan2d					= false;
 					_navigation.ControlGUIPriority.LeaveFocus();
 					break;
