@@ -102,6 +102,11 @@ namespace Landenor.Helpers
                     Trace.Log(string.Format("Helpers.WWWLoaderManagerWithCache.Clear() Cancelling resource download.\n{0}", keyValuePair.Value.url));
                     WWWLoaderManager.Instance.Cancel(keyValuePair.Value.url);
                 }
+                else
+                {
+                    keyValuePair.Value.CallOnResourceStateChanged(false);
+                    keyValuePair.Value.resourceImplementation.Unload(keyValuePair.Value.resource);
+                }
             }
             cache.Clear();
             lru.Clear();
