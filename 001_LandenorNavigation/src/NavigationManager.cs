@@ -194,7 +194,7 @@ namespace Landenor.Navigation
             {
 				if(!string.IsNullOrEmpty(CameraName))
             	{
-                	GameObject cam = (GameObject)GameObject.Find(CameraName);
+                	GameObject cam = GameObject.Find(CameraName);
                 	if(cam != null)
 					{
 						CameraObject = cam;
