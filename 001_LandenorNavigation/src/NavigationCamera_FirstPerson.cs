@@ -152,12 +152,12 @@ namespace Landenor.Navigation
                 headBobFade = Mathf.Lerp(headBobFade, 1.0f, Time.deltaTime);
             }
             float speedHeightFade = (1 + speed * bobHeightSpeedMultiplier);
-            float yPos = -headBobSideMovement * StepCycle2 * headBobFade;
-            float xPos = (springPos * jumpLandMove) + StepCycle1 * headBobHeight * headBobFade * speedHeightFade;
-            float zTilt = -springPos * jumpLandTilt;
-            float xTilt = StepCycle2 * headBobSwayAngle * headBobFade;
-            headbobPos = new Vector3(yPos, xPos, 0);
-            headbobRot = Quaternion.Euler(zTilt, 0, xTilt);
+            float xPos = -headBobSideMovement * StepCycle2 * headBobFade;
+            float yPos = (springPos * jumpLandMove) + StepCycle1 * headBobHeight * headBobFade * speedHeightFade;
+            float xTilt = -springPos * jumpLandTilt;
+            float zTilt = StepCycle2 * headBobSwayAngle * headBobFade;
+            headbobPos = new Vector3(xPos, yPos, 0);
+            headbobRot = Quaternion.Euler(xTilt, 0, zTilt);
         }
 
         void FixedUpdate()
