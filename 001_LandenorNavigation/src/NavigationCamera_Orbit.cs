@@ -292,10 +292,10 @@ namespace Landenor.Navigation
 			
 			if (Parameters.AutoRotate && _autoRotateCurNoMoveTime > Parameters.AutoRotateNoMoveTime)
 			{
-				float diff_a = (Parameters.AutoRotateSpeedX - _autoRotateCurSpeedX) / (Parameters.AutoRotateAccelerationTimeX / Time.deltaTime);
-				float diff_b = (Parameters.AutoRotateSpeedY - _autoRotateCurSpeedY) / (Parameters.AutoRotateAccelerationTimeY / Time.deltaTime);
-				_autoRotateCurSpeedX += diff_a;
-				_autoRotateCurSpeedY += diff_b;
+				float diffX = (Parameters.AutoRotateSpeedX - _autoRotateCurSpeedX) / (Parameters.AutoRotateAccelerationTimeX / Time.deltaTime);
+				float diffY = (Parameters.AutoRotateSpeedY - _autoRotateCurSpeedY) / (Parameters.AutoRotateAccelerationTimeY / Time.deltaTime);
+				_autoRotateCurSpeedX += diffX;
+				_autoRotateCurSpeedY += diffY;
 				_angleX += _autoRotateCurSpeedX * Time.deltaTime;
 				_angleY += _autoRotateCurSpeedY * Time.deltaTime;
 			}
