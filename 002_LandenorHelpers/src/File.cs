@@ -47,7 +47,6 @@ namespace Landenor.Helpers
 		{
 	        foreach (var f in GetFilesRegEx(path, searchRegEx))
 	        {
-	        	System.DateTime time = System.IO.File.GetLastWriteTime(f);
 	        	if(System.IO.File.GetLastWriteTime(f).CompareTo(maxDateTime) < 0)
 	            {
 		            try 
