@@ -38,7 +38,7 @@ namespace Landenor.Helpers
                 User1 = 1 << 5,
                 User2 = 1 << 6,
                 User3 = 1 << 7,
-                // names the navigation (001) uses: the controllers share Control, cameras and click-to-go have their own layer
+                // names the navigation uses: the controllers share Control, cameras and click-to-go have their own layer
                 INPUT_CONTROL = Control, Navigation = Control, Irc = Control, OBJECT = Control, INPUT_CLICKS = Gui, PLAYER = User0, Under = User1
             }
 
