@@ -23,7 +23,7 @@ namespace FactorySample
 		
 		public void Awake()
 		{
-			TracesManager.Instance.windowRelativeRect = new Rect(0.01f, 0.7f, 0.98f, 0.29000002f);
+			TracesManager.Instance.windowRelativeRect = new Rect(0.01f, 0.7f, 0.98f, 1.0f - 0.7f - 0.01f);
 			
 			// Adds a second Trace output with the second file
 			string filename = Path.Combine(Path.GetDirectoryName(Application.dataPath), "Factory.log");

@@ -12,7 +12,7 @@ namespace MonoBehaviourObserverSample
 		#region Unity Callbacks
 		public void Awake()
 		{
-			TracesManager.Instance.windowRelativeRect = new Rect(0.01f, 0.7f, 0.98f, 0.29000002f);
+			TracesManager.Instance.windowRelativeRect = new Rect(0.01f, 0.7f, 0.98f, 1.0f - 0.7f - 0.01f);
 			
 			// Adds a second Trace output with the second file
 			string filename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.dataPath), "MonoBehaviourObserver.log");
