@@ -186,17 +186,17 @@ namespace Landenor.Navigation
 		
 		protected virtual void Start ()
 		{
-			_navigationPriority		= new PriorityManager.PriorityState("NavigationManager", 10, PriorityManager.PriorityState.Layer.INPUT_CONTROL, PriorityManager.PriorityState.SameLevelAlreadyHere.NO_ACCESS, PriorityManager.PriorityState.HigherLevelAlreadyHere.WAITING, PriorityManager.PriorityState.HigherLevelComming.STOP, false);
+			_navigationPriority		= new PriorityManager.PriorityState("NavigationManager", 10, PriorityManager.PriorityState.Layer.Control, PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Hide, false);
 			_navigationPriority.TryTakeFocus();
 			
-			_keyControlPriority		= new PriorityManager.PriorityState("Navigation_Keyboard", 6, PriorityManager.PriorityState.Layer.INPUT_CONTROL, PriorityManager.PriorityState.SameLevelAlreadyHere.NO_ACCESS, PriorityManager.PriorityState.HigherLevelAlreadyHere.WAITING, PriorityManager.PriorityState.HigherLevelComming.STOP, false);
+			_keyControlPriority		= new PriorityManager.PriorityState("Navigation_Keyboard", 6, PriorityManager.PriorityState.Layer.Control, PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Hide, false);
 			_keyControlPriority.TryTakeFocus();
 
-			_clickMovePriority		= new PriorityManager.PriorityState("NavigationController_LongClick", 6, PriorityManager.PriorityState.Layer.INPUT_CONTROL, PriorityManager.PriorityState.SameLevelAlreadyHere.NO_ACCESS, PriorityManager.PriorityState.HigherLevelAlreadyHere.WAITING, PriorityManager.PriorityState.HigherLevelComming.STOP, false);
+			_clickMovePriority		= new PriorityManager.PriorityState("NavigationController_LongClick", 6, PriorityManager.PriorityState.Layer.Control, PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Hide, false);
 
-			_controlGUIPriority		= new PriorityManager.PriorityState("Navigation_ControlGUI", 6, PriorityManager.PriorityState.Layer.INPUT_CLICKS, PriorityManager.PriorityState.SameLevelAlreadyHere.NO_ACCESS, PriorityManager.PriorityState.HigherLevelAlreadyHere.WAITING, PriorityManager.PriorityState.HigherLevelComming.STOP);
+			_controlGUIPriority		= new PriorityManager.PriorityState("Navigation_ControlGUI", 6, PriorityManager.PriorityState.Layer.Gui, PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Hide);
 
-			_disableNavigationPriority			= new PriorityManager.PriorityState("Disable_Navigation", 11, PriorityManager.PriorityState.Layer.INPUT_CONTROL, PriorityManager.PriorityState.SameLevelAlreadyHere.NO_ACCESS, PriorityManager.PriorityState.HigherLevelAlreadyHere.WAITING, PriorityManager.PriorityState.HigherLevelComming.STOP);
+			_disableNavigationPriority			= new PriorityManager.PriorityState("Disable_Navigation", 11, PriorityManager.PriorityState.Layer.Control, PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Hide);
 		}
 		
 

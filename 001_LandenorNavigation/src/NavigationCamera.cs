@@ -33,10 +33,10 @@ namespace Landenor.Navigation
         protected virtual void OnEnable()
         {
             _navigation = NavigationManager.Instance;
-            _transitionCamera = new PriorityManager.PriorityState("Navigation_TransitionCamera", 7, PriorityManager.PriorityState.Layer.PLAYER,
-                PriorityManager.PriorityState.SameLevelAlreadyHere.UseStackface,
-                PriorityManager.PriorityState.HigherLevelAlreadyHere.DoNotUse,
-                PriorityManager.PriorityState.HigherLevelComming.UseStackface);
+            _transitionCamera = new PriorityManager.PriorityState("Navigation_TransitionCamera", 7, PriorityManager.PriorityState.Layer.User0,
+                PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+                PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+                PriorityManager.PriorityState.HigherLevelComming.Hide);
 
             if (_navigation != null && _navigation.CameraObject != null)
             {

@@ -47,10 +47,10 @@ namespace Landenor.Navigation
         protected override void OnEnable()
         {
             base.OnEnable();
-            _canControl = new PriorityManager.PriorityState("NavigationCamera_FirstPerson", 5, PriorityManager.PriorityState.Layer.PLAYER,
-                PriorityManager.PriorityState.SameLevelAlreadyHere.UseStackface,
-                PriorityManager.PriorityState.HigherLevelAlreadyHere.DoNotUse,
-                PriorityManager.PriorityState.HigherLevelComming.UseStackface);
+            _canControl = new PriorityManager.PriorityState("NavigationCamera_FirstPerson", 5, PriorityManager.PriorityState.Layer.User0,
+                PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+                PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+                PriorityManager.PriorityState.HigherLevelComming.Hide);
 
             _initialPos = _navigation.transform.position + new Vector3(0.0f, _navigation.CameraYOffset, 0.0f);
             _initialRot = _navigation.transform.rotation.eulerAngles;

@@ -18,10 +18,10 @@ namespace Landenor.Navigation
 		{
             base.OnEnable(); 
             _canControl = new PriorityManager.PriorityState("NavigationCamera_FixedTrCam", 9, 
-				PriorityManager.PriorityState.Layer.PLAYER, 
-				PriorityManager.PriorityState.SameLevelAlreadyHere.UseStackface, 
-				PriorityManager.PriorityState.HigherLevelAlreadyHere.DoNotUse, 
-				PriorityManager.PriorityState.HigherLevelComming.UseStackface);
+				PriorityManager.PriorityState.Layer.User0, 
+				PriorityManager.PriorityState.SameLevelAlreadyHere.Launch, 
+				PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing, 
+				PriorityManager.PriorityState.HigherLevelComming.Hide);
 
             _target = _navigation.ForcedTarget;
             _viewPos = _navigation.ForcedViewPos;

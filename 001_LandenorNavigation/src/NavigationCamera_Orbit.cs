@@ -110,10 +110,10 @@ namespace Landenor.Navigation
 			base.OnEnable();
 			
 			_canControl = new PriorityManager.PriorityState("NavigationCamera_Orbit", 9,
-				PriorityManager.PriorityState.Layer.Navigation,
-				PriorityManager.PriorityState.SameLevelAlreadyHere.TakeFocus,
+				PriorityManager.PriorityState.Layer.Control,
+				PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
 				PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait,
-				PriorityManager.PriorityState.HigherLevelComming.LeaveFocus);
+				PriorityManager.PriorityState.HigherLevelComming.Hide);
 
 			if (_prevTarget != Parameters.Target || !Parameters.SavePosition)
 			{

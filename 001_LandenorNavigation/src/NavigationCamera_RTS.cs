@@ -89,7 +89,7 @@ namespace Landenor.Navigation {
 
     protected override void OnEnable() {
       base.OnEnable();
-      _canControl = new PriorityManager.PriorityState("NavigationCamera_RTS", 9, PriorityManager.PriorityState.Layer.Navigation, PriorityManager.PriorityState.SameLevelAlreadyHere.Override, PriorityManager.PriorityState.HigherLevelAlreadyHere.AbleCoResist, PriorityManager.PriorityState.HigherLevelComming.Resist);
+      _canControl = new PriorityManager.PriorityState("NavigationCamera_RTS", 9, PriorityManager.PriorityState.Layer.Control, PriorityManager.PriorityState.SameLevelAlreadyHere.Launch, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait, PriorityManager.PriorityState.HigherLevelComming.Stay);
       // Create Target
       var target = new GameObject("RTSCamTarget");
       _target = target.transform;

@@ -11,10 +11,10 @@ namespace Landenor.Navigation
         protected override void OnEnable()
         {
             base.OnEnable();
-            _canControl = new PriorityManager.PriorityState("NavigationCamera_ThirdPerson", 5, PriorityManager.PriorityState.Layer.PLAYER,
-                PriorityManager.PriorityState.SameLevelAlreadyHere.UseStackface,
-                PriorityManager.PriorityState.HigherLevelAlreadyHere.DoNotUse,
-                PriorityManager.PriorityState.HigherLevelComming.UseStackface);
+            _canControl = new PriorityManager.PriorityState("NavigationCamera_ThirdPerson", 5, PriorityManager.PriorityState.Layer.User0,
+                PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+                PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+                PriorityManager.PriorityState.HigherLevelComming.Hide);
 
             _initialPos = GetArmPosition();
             _initialRot = _navigation.transform.rotation.eulerAngles;

@@ -162,10 +162,10 @@ namespace Landenor.Navigation
             #region Create canControl
             
             _canControl = new PriorityManager.PriorityState("NavigationController_ClickToGo", 5,
-                                                            PriorityManager.PriorityState.Layer.Under,
-                                                            PriorityManager.PriorityState.SameLevelAlreadyHere.Deny,
-                                                            PriorityManager.PriorityState.HigherLevelAlreadyHere.Lapped,
-                                                            PriorityManager.PriorityState.HigherLevelComming.Disable);
+                                                            PriorityManager.PriorityState.Layer.User1,
+                                                            PriorityManager.PriorityState.SameLevelAlreadyHere.Nothing,
+                                                            PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait,
+                                                            PriorityManager.PriorityState.HigherLevelComming.Hide);
 
             #endregion
             _canControl.TryTakeFocus();

@@ -55,16 +55,16 @@ namespace Landenor.Navigation
 		{
 			base.OnEnable();
 			
-			_canControl = new PriorityManager.PriorityState("NavigationController_DirPad", 6, PriorityManager.PriorityState.Layer.Irc
+			_canControl = new PriorityManager.PriorityState("NavigationController_DirPad", 6, PriorityManager.PriorityState.Layer.Control
 															, PriorityManager.PriorityState.SameLevelAlreadyHere.Wait
 															, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait
-															, PriorityManager.PriorityState.HigherLevelComming.StopAutomatically
+															, PriorityManager.PriorityState.HigherLevelComming.Hide
 															, false);
 			_canControl.TryTakeFocus();
-			_focusPrioState = new PriorityManager.PriorityState("NavigationController_DirPad_Focus", 6, PriorityManager.PriorityState.Layer.Irc
+			_focusPrioState = new PriorityManager.PriorityState("NavigationController_DirPad_Focus", 6, PriorityManager.PriorityState.Layer.Control
 															, PriorityManager.PriorityState.SameLevelAlreadyHere.Wait
 															, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait
-															, PriorityManager.PriorityState.HigherLevelComming.StopAutomatically);
+															, PriorityManager.PriorityState.HigherLevelComming.Hide);
 			
 			if (_touches == null)
 				_touches = new Dictionary<int, TouchPoint>();

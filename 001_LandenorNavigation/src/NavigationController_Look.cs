@@ -18,10 +18,10 @@ namespace Landenor.Navigation
 		protected override void OnEnable() {
 			base.OnEnable();
 			
-			_canControl = new PriorityManager.PriorityState("NavigationController_Look", 5, PriorityManager.PriorityState.Layer.Irc
+			_canControl = new PriorityManager.PriorityState("NavigationController_Look", 5, PriorityManager.PriorityState.Layer.Control
 															, PriorityManager.PriorityState.SameLevelAlreadyHere.Wait
 															, PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait
-															, PriorityManager.PriorityState.HigherLevelComming.StopAutomatically);
+															, PriorityManager.PriorityState.HigherLevelComming.Hide);
 			_canControl.TryTakeFocus();
 			
 			if (_navigation.TouchCamera != null)

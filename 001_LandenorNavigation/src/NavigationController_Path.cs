@@ -18,10 +18,10 @@ namespace Landenor.Navigation
 			_pointOnPath.transform.position = _navigation.transform.position - (Vector3.up * (_navigation.CharacController.height / 2 - _navigation.CharacController.center.y));
 			_pointOnPath.transform.rotation = _navigation.transform.rotation;
 			
-			_canControl = new Landenor.Helpers.PriorityManager.PriorityState("NavigationController_Path", 7, Landenor.Helpers.PriorityManager.PriorityState.Layer.Irc
+			_canControl = new Landenor.Helpers.PriorityManager.PriorityState("NavigationController_Path", 7, Landenor.Helpers.PriorityManager.PriorityState.Layer.Control
 															, Landenor.Helpers.PriorityManager.PriorityState.SameLevelAlreadyHere.Wait
 															, Landenor.Helpers.PriorityManager.PriorityState.HigherLevelAlreadyHere.Wait
-															, Landenor.Helpers.PriorityManager.PriorityState.HigherLevelComming.StopAutomatically);
+															, Landenor.Helpers.PriorityManager.PriorityState.HigherLevelComming.Hide);
 			_canControl.TryTakeFocus();
 			
 			_isPathStarted = false;

@@ -59,20 +59,20 @@ namespace Landenor.Navigation
 			// high priority to can control
 			_canControl = new PriorityManager.PriorityState("NavigationController_TouchPad",
 			                                            	6,
-			                                            	PriorityManager.PriorityState.Layer.OBJECT,
-			                                            	PriorityManager.PriorityState.SameLevelAlreadyHere.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER,
-			                                            	PriorityManager.PriorityState.HigherLevelAlreadyHere.DENY,
-			                                            	PriorityManager.PriorityState.HigherLevelComming.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER,
+			                                            	PriorityManager.PriorityState.Layer.Control,
+			                                            	PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+			                                            	PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+			                                            	PriorityManager.PriorityState.HigherLevelComming.Hide,
 			                                            	false);
 			_canControl.TryTakeFocus();
 			
 			// high priority on focus
 			_focusPrioState = new PriorityManager.PriorityState("NavigationController_TouchPad_Focus",
 			                                            		6,
-			                                            		PriorityManager.PriorityState.Layer.OBJECT,
-			                                            		PriorityManager.PriorityState.SameLevelAlreadyHere.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER,
-			                                            		PriorityManager.PriorityState.HigherLevelAlreadyHere.DENY,
-			                                            		PriorityManager.PriorityState.HigherLevelComming.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER);
+			                                            		PriorityManager.PriorityState.Layer.Control,
+			                                            		PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+			                                            		PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+			                                            		PriorityManager.PriorityState.HigherLevelComming.Hide);
 			
 			// lock movement stuff
 			_lockMovement 		= _navigation.LockMovement;

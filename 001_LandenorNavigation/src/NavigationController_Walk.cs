@@ -37,10 +37,10 @@ namespace Landenor.Navigation
 			
 			_canControl 	= new PriorityManager.PriorityState("NavigationController_Walk",
 			                                           5,
-			                                           PriorityManager.PriorityState.Layer.OBJECT,
-			                                           PriorityManager.PriorityState.SameLevelAlreadyHere.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER,
-			                                           PriorityManager.PriorityState.HigherLevelAlreadyHere.DENY,
-			                                           PriorityManager.PriorityState.HigherLevelComming.ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER);
+			                                           PriorityManager.PriorityState.Layer.Control,
+			                                           PriorityManager.PriorityState.SameLevelAlreadyHere.Launch,
+			                                           PriorityManager.PriorityState.HigherLevelAlreadyHere.Nothing,
+			                                           PriorityManager.PriorityState.HigherLevelComming.Hide);
 			_canControl.TryTakeFocus();
 			
 			if (_navigation.TouchCamera != null)

@@ -37,9 +37,7 @@ namespace Landenor.Helpers
                 User0 = 1 << 4,
                 User1 = 1 << 5,
                 User2 = 1 << 6,
-                User3 = 1 << 7,
-                // names the navigation uses: the controllers share Control, cameras and click-to-go have their own layer
-                INPUT_CONTROL = Control, Navigation = Control, Irc = Control, OBJECT = Control, INPUT_CLICKS = Gui, PLAYER = User0, Under = User1
+                User3 = 1 << 7
             }
 
             //Behaviour
@@ -47,23 +45,20 @@ namespace Landenor.Helpers
             {
                 Nothing,
                 Wait,
-                Launch,
-                NO_ACCESS = Nothing, Deny = Nothing, UseStackface = Launch, TakeFocus = Launch, Override = Launch, ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER = Launch
+                Launch
             }
 
             public enum HigherLevelAlreadyHere
             {
                 Nothing,
-                Wait,
-                WAITING = Wait, Lapped = Wait, AbleCoResist = Wait, DoNotUse = Nothing, DENY = Nothing
+                Wait
             }
 
             public enum HigherLevelComming
             {
                 Hide,
                 Stay,
-                Kill,
-                STOP = Hide, StopAutomatically = Hide, UseStackface = Hide, LeaveFocus = Hide, Disable = Hide, ACCEPT__BECOME_UNACTIVE__COME_BACK_AFTER = Hide, Resist = Stay
+                Kill
             }
 
 
